@@ -34,6 +34,13 @@ public class LoadingManager : MonoBehaviour
     }
     void Update()
     {
+        if (LoadingWindow.activeSelf && progressLoad < 1f)
+        {
+            progressLoad += Time.deltaTime * 0.5f;
+            LoadBarImage.fillAmount = progressLoad;
+            if (progressLoad >= 1f)
+                StartCoroutine(ContinueGameCorountine());
+        }
     }
     IEnumerator ContinueGameCorountine()
     {

@@ -1,0 +1,21 @@
+// What every test shares: one test at a time (the engine stand-in and GlobalData are static), and
+// each test begins from an empty world, GlobalData as first loaded and empty PlayerPrefs.
+using System.Reflection;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Host
+{
+    static readonly FieldInfo[] fields = typeof(GlobalData).GetFields(BindingFlags.Public | BindingFlags.Static);
+    static readonly object[] initial = fields.Select(f => Copy(f.GetValue(null))).ToArray();
+
+    static object Copy(object value) => value is Array a ? a.Clone() : value is List<int> l ? new List<int>(l) : value;
+
+    protected Host()
+    {
+        World.Reset();
+        for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, Copy(initial[i]));
+    }
+
+    protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+}
