@@ -19,11 +19,10 @@ public static class MainScene
     public static T Ui<T>(string name, Transform parent, bool active = true) where T : Component
         => Obj(name, parent, active).AddComponent<T>();
 
-    /// <summary>An object with the given number of empty children, as a window laid out by index.</summary>
-    public static GameObject Panel(string name, Transform parent, int children, bool active = true)
+    /// <summary>Gives an object the number of empty children that a window laid out by index reads.</summary>
+    public static GameObject Kids(GameObject go, int children)
     {
-        var go = Obj(name, parent, active);
-        for (int i = 0; i < children; i++) Obj(name + i, go.transform);
+        for (int i = 0; i < children; i++) Obj(go.name + i, go.transform);
         return go;
     }
 
@@ -88,7 +87,7 @@ public static class MainScene
         days.RewardWindow = Obj("DayRewardWindow", canvas, false);
         days.RewardWindow.AddComponent<Animator>();
         var calendar = Obj("Days", days.RewardWindow.transform).transform;
-        for (int i = 0; i < 7; i++) Panel("Day", Ui<Image>("Day" + i, calendar).transform, 5);
+        for (int i = 0; i < 7; i++) Kids(Ui<Image>("Day" + i, calendar).gameObject, 5);
         days.ButtonEffect = Obj("ButtonEffect", menu);
         days.obj = Obj("VideoWait", canvas, false);
         days.Particles = new[] { Ui<ParticleSystem>("Particle0", canvas), Ui<ParticleSystem>("Particle1", canvas) };
@@ -98,13 +97,13 @@ public static class MainScene
         days.TimeText = Ui<Text>("Time", days.RewardAnim.transform);
 
         var tutorial = canvas.gameObject.AddComponent<TutorialManager>();
-        tutorial.TutorialObj = Panel("Tutorial", canvas, 3, false);
+        tutorial.TutorialObj = Kids(Obj("Tutorial", canvas, false), 3);
         tutorial.TutorialText = tutorial.TutorialObj.transform.GetChild(0).gameObject.AddComponent<Text>();
         tutorial.OtherObj = Enumerable.Range(0, 3).Select(i => Obj("Hint" + i, menu, false)).ToArray();
 
         var levelUp = canvas.gameObject.AddComponent<StartMainWindow>();
         levelUp.LevelRewardWindow = Ui<Animator>("LevelRewardWindow", menu, false).gameObject;
-        Ui<Text>("Level", Panel("Content", Obj("Frame", levelUp.LevelRewardWindow.transform).transform, 2).transform);
+        Ui<Text>("Level", Kids(Obj("Content", Obj("Frame", levelUp.LevelRewardWindow.transform).transform), 2).transform);
         levelUp.ParticleCoin = Ui<ParticleSystem>("ParticleCoin", canvas);
 
         Obj("Ads", null).AddComponent<Android_Unity_Ads>();

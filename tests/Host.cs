@@ -4,7 +4,7 @@ using System.Reflection;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class Host
+public abstract class Host : IDisposable
 {
     static readonly FieldInfo[] fields = typeof(GlobalData).GetFields(BindingFlags.Public | BindingFlags.Static);
     static readonly object[] initial = fields.Select(f => Copy(f.GetValue(null))).ToArray();
@@ -16,6 +16,8 @@ public abstract class Host
         World.Reset();
         for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, Copy(initial[i]));
     }
+
+    public void Dispose() => Assert.Equal("", string.Join("\n", Debug.Logged.Where(line => line.StartsWith("Exception"))));
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 }
