@@ -54,6 +54,13 @@ public class Admob_Runner : MonoBehaviour
     void Init()
     {
         dayRewardManager = FindObjectOfType<DayliReward>();
+        RequestBanner();
+        RequestInterstitial();
+
+        videoView = RewardBasedVideoAd.Instance;
+        videoView.OnAdRewarded += VideoHandelReward;
+        videoView.OnAdClosed += VideoAdClosed;
+        LoadRewardedVideoAd();
     }
     #endregion
 
@@ -61,6 +68,9 @@ public class Admob_Runner : MonoBehaviour
 
     private void RequestBanner()
     {
+        bannerView = new BannerView(_bannerId, AdSize.Banner, AdPosition.Bottom);
+        bannerView.OnAdLoaded += BannerLoaded;
+        bannerView.LoadAd(new AdRequest.Builder().Build());
     }
 
     void BannerLoaded(object sender, System.EventArgs args)
@@ -72,6 +82,8 @@ public class Admob_Runner : MonoBehaviour
 
     private void RequestInterstitial()
     {
+        interstitial = new InterstitialAd(_interstitialId);
+        interstitial.LoadAd(new AdRequest.Builder().Build());
     }
     #endregion
 
@@ -79,6 +91,7 @@ public class Admob_Runner : MonoBehaviour
 
     void LoadRewardedVideoAd()
     {
+        videoView.LoadAd(new AdRequest.Builder().Build(), _videoId);
     }
 
     public void VideoHandelReward(object sender, Reward args)
@@ -99,6 +112,8 @@ public class Admob_Runner : MonoBehaviour
 
     public void ShowInterstitial()
     {
+        if (interstitial.IsLoaded())
+            interstitial.Show();
     }
 
     public void ShowRewardedVideo(GameObject card)
@@ -120,6 +135,10 @@ public class Admob_Runner : MonoBehaviour
 
     public void BannerManager(bool active)
     {
+        if (active)
+            bannerView.Show();
+        else
+            bannerView.Hide();
     }
 
     void RewardedVideoManager()
@@ -130,6 +149,10 @@ public class Admob_Runner : MonoBehaviour
         {
             if (targetCard != null)
                 targetCard.transform.parent.parent.GetComponent<PlaceOfChestManager>().OpenVideoCard();
+        }
+        else
+        {
+            FindObjectOfType<GameManager>().isRewardedVideoADS();
         }
     }
 

@@ -55,6 +55,8 @@ public class LoadingManager : MonoBehaviour
             mManager.MainWindow.SetActive(true);
             FindObjectOfType<TutorialManager>().ShowMessage("欢迎来到皇家之战，乞丐！我们开始掌握游戏吧!\n \n按“播放”按钮", 0.5f);
         }
+        GlobalData.isFirstStart = 0;
+        PlayerPrefs.SetInt("isFirstStart", GlobalData.isFirstStart);
     }
     public void RestartButton()
     {

@@ -162,6 +162,11 @@ public class Main : MonoBehaviour
             GlobalData.isReadyShowLevelUp = PlayerPrefs.GetInt("isReadyShowLevelUp");
         }
 
+        if (PlayerPrefs.HasKey("isFirstStart"))
+        {
+            GlobalData.isFirstStart = PlayerPrefs.GetInt("isFirstStart");
+        }
+
         // Date 
         if (PlayerPrefs.HasKey("Day"))
         {

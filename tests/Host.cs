@@ -11,7 +11,10 @@ public abstract class Host : IDisposable
 
     static object Copy(object value) => value is Array a ? a.Clone() : value is List<int> l ? new List<int>(l) : value;
 
-    protected Host()
+    protected Host() => Restart();
+
+    /// <summary>An empty world, GlobalData as first loaded and empty PlayerPrefs, as a new process would have.</summary>
+    protected static void Restart()
     {
         World.Reset();
         for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, Copy(initial[i]));

@@ -178,7 +178,7 @@ public class MenuTests : Host
         main.NoADSPurchase();
         Assert.All(main.NoADSButtons, b => Assert.False(b.activeSelf));
 
-        World.Reset();
+        Restart();
         PlayerPrefs.SetInt("NoADSPurchaser", 1);
         main = MainScene.Build();
         World.RunFrames(1);

@@ -11,6 +11,21 @@ namespace GoogleMobileAds.Api
         public static void SetiOSAppPauseOnBackground(bool pause) { }
     }
 
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() => new AdRequest();
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize();
+    }
+
+    public enum AdPosition { Top, Bottom }
+
     public class Reward : EventArgs
     {
         public string Type;
@@ -21,19 +36,60 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        public bool IsShown { get; private set; } = true;
+        public readonly string AdUnitId;
 
+        public BannerView(string adUnitId, AdSize size, AdPosition position) { AdUnitId = adUnitId; }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+
+        /// <summary>Stand-in-only reading: whether the banner is on the screen.</summary>
+        public bool IsShown { get; private set; }
+
+        public void LoadAd(AdRequest request)
+        {
+            IsShown = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Show() => IsShown = true;
         public void Hide() => IsShown = false;
     }
 
-    public class InterstitialAd { }
+    public class InterstitialAd
+    {
+        public readonly string AdUnitId;
+        bool loaded;
+
+        /// <summary>Stand-in-only reading: how often it was shown.</summary>
+        public int ShowCount { get; private set; }
+
+        public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
+
+        public void LoadAd(AdRequest request) => loaded = true;
+        public bool IsLoaded() => loaded;
+
+        public void Show()
+        {
+            if (loaded) ShowCount++;
+        }
+    }
 
     public class RewardBasedVideoAd
     {
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
+        /// <summary>Stand-in-only reading: the ad unit last loaded.</summary>
+        public string AdUnitId { get; private set; }
         bool loaded;
 
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            AdUnitId = adUnitId;
+            loaded = true;
+        }
 
         public bool IsLoaded() => loaded;
 
