@@ -196,6 +196,7 @@ public class GameManager : MonoBehaviour
 		// Показ окна окончания игры
 		if (GeneralCountPlayers == 1 && !isWinner)
 		{
+			isWinner = true;
 			StartCoroutine(GameOverCorountine());
 
 			// Mission 4
@@ -203,7 +204,6 @@ public class GameManager : MonoBehaviour
 			PlayerPrefs.SetInt("MissionValue" + 4, GlobalData.MissionValue[4]);
 			print("Mission 4: " + GlobalData.MissionValue[4]);
 
-			isWinner = true;
 		}
 
 		// Подсказка на видимость кнопки здоровья в туториале

@@ -72,7 +72,8 @@ namespace UnityEngine
             foreach (Transform c in go.transform) MarkAsset(c.gameObject);
         }
 
-        internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed).ToList();
+        /// <summary>Stand-in-only reading: the objects of the running scene, in creation order.</summary>
+        public static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed).ToList();
 
         static IEnumerable<GameObject> Tree(GameObject go)
         {
@@ -235,8 +236,19 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour m) => !m.destroyed && m.enabled && m.gameObject.activeInHierarchy;
 
+        /// <summary>Destroys what is due; a host's call between frames counts as made in the frame before.</summary>
+        static void DestroyDue()
+        {
+            foreach (var d in pendingDestroy.Where(d => d.time <= Time.time + 1e-5f).ToList())
+            {
+                pendingDestroy.Remove(d);
+                DestroyNow(d.obj);
+            }
+        }
+
         static void Step()
         {
+            DestroyDue();
             Frame++;
             Time.Advance(FrameTime);
 
@@ -281,11 +293,7 @@ namespace UnityEngine
             foreach (var m in Behaviours()) if (Runs(m) && m.started) Call(m, "LateUpdate", null);
 
             Input.EndFrame();
-            foreach (var d in pendingDestroy.Where(d => d.time <= Time.time + 1e-5f).ToList())
-            {
-                pendingDestroy.Remove(d);
-                DestroyNow(d.obj);
-            }
+            DestroyDue();
             PlayerPrefs.Flush();
 
             if (pendingScene != null)
