@@ -11,7 +11,7 @@ public static class MainScene
     public static GameObject Obj(string name, Transform parent, bool active = true)
     {
         var go = new GameObject(name);
-        go.transform.SetParent(parent);
+        go.transform.SetParent(parent, false);
         go.SetActive(active);
         return go;
     }
