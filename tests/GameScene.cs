@@ -62,6 +62,8 @@ public class GameScene
     public static GameScene Build(int stage = 3, string level = "B2")
     {
         var s = new GameScene();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(stage >= 3 ? "Game" : "Tutorial");
+        World.RunFrames(1);
         var root = Obj("Scene", null, false).transform;
         var ui = Obj("Canvas", root).transform;
         var minimap = Obj("MiniMap", ui);
