@@ -47,7 +47,8 @@ public class GameScene
             return w;
         }
         (w.isEqipid, w.isPlayerWeapon, w.pController, w.anim) = (true, true, hand, hand.GetComponent<Animator>());
-        if (type != 0) Obj("Muzzle", go.transform).AddComponent<SpriteRenderer>().color = Color.clear;
+        if (type == 0) return w;
+        Obj("Muzzle", go.transform).AddComponent<SpriteRenderer>().color = Color.clear;
         w.Firepos = At(Obj("Firepos", go.transform), -1, 0.5f).transform;
         return w;
     }
@@ -83,7 +84,9 @@ public class GameScene
             .Select(n => s.Prefabs[n]).ToArray();
         game.AllLevels = Zones.Select(z => MakeLevel(z, root, stage < 3 && z == level)).ToList();
         var house = Obj("house", root, false);
-        Box(At(Obj(level, house.transform), 3), 1, 3, true).gameObject.AddComponent<TravelTrigger>();
+        var back = Box(At(Obj(level, house.transform), -3), 1, 3, true);
+        back.offset = new Vector2(-1, 0);
+        back.gameObject.AddComponent<TravelTrigger>();
         Obj("Loot", house.transform);
         game.AllHouses = new List<GameObject> { house };
 

@@ -63,9 +63,7 @@ public class MatchTests : Host
         World.RunSeconds(0.55f);
         Assert.Equal(("house", false, true), (g.currentNameLevel, s.Camera.enabled, g.AllHouses[0].activeSelf));
         Assert.Equal(-1f, s.Player.transform.position.x);
-        MoveTo(3);
-        World.RunFrames(5);
-        g.TravelButtonDown();
+        MoveTo(-3.5f);
         World.RunSeconds(0.55f);
         Assert.Equal(("A3", 4f, true), (g.currentNameLevel, s.Player.transform.position.x, s.Camera.enabled));
     }

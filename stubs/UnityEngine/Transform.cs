@@ -31,7 +31,8 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
+        /// <summary>A direct child by name; an empty name gives this transform, as in Unity.</summary>
+        public Transform Find(string n) => n == "" ? this : children.FirstOrDefault(c => c.name == n);
 
         public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 
