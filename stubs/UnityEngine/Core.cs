@@ -12,19 +12,17 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float fixedDeltaTime = 0.02f;
 
         internal static void Reset()
         {
             timeScale = 1;
-            deltaTime = unscaledDeltaTime = time = 0;
+            deltaTime = time = 0;
         }
 
         internal static void Advance(float frame)
         {
-            unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
         }
@@ -64,8 +62,6 @@ namespace UnityEngine
         public static readonly List<string> Logged = new List<string>();
 
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Write("Warning: " + message);
-        public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
 
         static void Write(string line)
@@ -129,8 +125,6 @@ namespace UnityEngine
             dirty = true;
         }
 
-        public static void Save() => Flush();
-
         internal static void Flush()
         {
             if (!dirty) return;
@@ -175,8 +169,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Sprite() { }
-
         /// <summary>Stand-in-only: a sprite is data with the name the host gives it.</summary>
         public Sprite(string name) { this.name = name; }
     }
@@ -209,7 +201,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class ParticleSystem : Component

@@ -77,11 +77,6 @@ namespace UnityEngine
             World.Register(this);
         }
 
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (var t in types) AddComponent(t);
-        }
-
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => active;
@@ -113,8 +108,6 @@ namespace UnityEngine
                 if (c is T t && !c.destroyed) return t;
             return null;
         }
-
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -153,7 +146,6 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() where T : class => go.GetComponent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -172,17 +164,11 @@ namespace UnityEngine
                     World.Call(m, value ? "OnEnable" : "OnDisable", null);
             }
         }
-
-        public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => World.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => World.StopCoroutines(this);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -207,5 +193,4 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float mass = 1;
         public float rotation;
-        public float gravityScale = 1;
         public RigidbodyType2D bodyType;
 
         public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime / mass;

@@ -20,27 +20,20 @@ namespace UnityEngine
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
 
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
         public Transform parent { get => parentT; set => SetParent(value); }
         public int childCount => children.Count;
-        public Transform root => parentT == null ? this : parentT.root;
 
         public Transform GetChild(int index) => children[index];
 
         /// <summary>A direct child by name; an empty name gives this transform, as in Unity.</summary>
         public Transform Find(string n) => n == "" ? this : children.FirstOrDefault(c => c.name == n);
 
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-
         public void SetAsFirstSibling() => Move(0);
 
         public void SetAsLastSibling() => Move(parentT == null ? 0 : parentT.children.Count - 1);
-
-        public void SetSiblingIndex(int index) => Move(index);
 
         void Move(int index)
         {

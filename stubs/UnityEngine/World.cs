@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class World
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static string activeScene = "Main";
 
-        public static long Frame { get; private set; }
+        static long Frame { get; set; }
 
         /// <summary>Empties the world: no objects, scene Main, time reset, empty PlayerPrefs, empty log.</summary>
         public static void Reset(string scene = "Main")
@@ -181,16 +181,6 @@ namespace UnityEngine
             Advance(co);
             if (!co.done) coroutines.Add(co);
             return co;
-        }
-
-        internal static void StopCoroutine(Coroutine co)
-        {
-            if (co != null) co.done = true;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == owner)) co.done = true;
         }
 
         static void Advance(Coroutine co)
