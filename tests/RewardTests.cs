@@ -177,23 +177,26 @@ public class RewardTests : Host
         Assert.Equal(GlobalData.SelectedActiveMission[4], PlayerPrefs.GetInt("SelectedActiveMission4"));
         Assert.True(missions.WarningChest.activeSelf);
 
-        Restart();
-        PlayerPrefs.SetInt("isGetMission", 1);
-        SaveDate(DateTime.Now, "DayMission", "MouthMission", "YearMission");
-        SaveDate(DateTime.Now.AddDays(-2), "DayMissionWeek", "MouthMissionWeek", "YearMissionWeek");
         var chosen = new[] { 0, 4, 6, 3, 1 };
-        for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("SelectedActiveMission" + i, chosen[i]);
-        PlayerPrefs.SetInt("MissionValue0", 2);
-        PlayerPrefs.SetInt("MissionValue4", 1);
-        PlayerPrefs.SetInt("MissionValue6", 1);
-        PlayerPrefs.SetInt("isCompliteMission2", 1);
-        PlayerPrefs.SetInt("CountDayliStars", 40);
-        PlayerPrefs.SetInt("CountWeekStars", 40);
-        PlayerPrefs.SetInt("ChestCount0", 0);
-        PlayerPrefs.SetInt("ChestCount1", 0);
-        main = MainScene.Build();
-        (_, _, missions, _) = Windows.Rewards(main);
-        World.RunFrames(1);
+        MissionManager Relaunch(int daysAgo, int weeksDaysAgo)
+        {
+            Restart();
+            PlayerPrefs.SetInt("isGetMission", 1);
+            SaveDate(DateTime.Now.AddDays(-daysAgo), "DayMission", "MouthMission", "YearMission");
+            SaveDate(DateTime.Now.AddDays(-weeksDaysAgo), "DayMissionWeek", "MouthMissionWeek", "YearMissionWeek");
+            for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("SelectedActiveMission" + i, chosen[i]);
+            foreach (var key in new[] { "MissionValue4", "MissionValue6", "isCompliteMission2" }) PlayerPrefs.SetInt(key, 1);
+            PlayerPrefs.SetInt("MissionValue0", 2);
+            PlayerPrefs.SetInt("CountDayliStars", 40);
+            PlayerPrefs.SetInt("CountWeekStars", 40);
+            PlayerPrefs.SetInt("ChestCount0", 0);
+            PlayerPrefs.SetInt("ChestCount1", 0);
+            var (_, _, made, _) = Windows.Rewards(MainScene.Build());
+            World.RunFrames(1);
+            return made;
+        }
+
+        missions = Relaunch(0, 2);
         Assert.Equal(new[] { 0, 4, 6, 3, 1 }, GlobalData.SelectedActiveMission);
         Assert.Equal(("2/5", "获取", "完成", "0/5", "0/15"), (Claim(missions, 0), Claim(missions, 1), Claim(missions, 2), Claim(missions, 3), Claim(missions, 4)));
         Assert.True(Case(missions, 1).GetChild(5).GetComponent<Button>().interactable);
@@ -209,18 +212,7 @@ public class RewardTests : Host
             PlayerPrefs.GetInt("CountWeekStars"), PlayerPrefs.GetInt("isCompliteMission1")));
         Assert.Equal(("完成", true, "60"), (Claim(missions, 1), Case(missions, 1).GetChild(6).gameObject.activeSelf, missions.WeekStarText.text));
 
-        Restart();
-        PlayerPrefs.SetInt("isGetMission", 1);
-        SaveDate(DateTime.Now.AddDays(-1), "DayMission", "MouthMission", "YearMission");
-        SaveDate(DateTime.Now.AddDays(-8), "DayMissionWeek", "MouthMissionWeek", "YearMissionWeek");
-        for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("SelectedActiveMission" + i, chosen[i]);
-        PlayerPrefs.SetInt("MissionValue0", 2);
-        PlayerPrefs.SetInt("isCompliteMission2", 1);
-        PlayerPrefs.SetInt("CountDayliStars", 40);
-        PlayerPrefs.SetInt("CountWeekStars", 40);
-        main = MainScene.Build();
-        (_, _, missions, _) = Windows.Rewards(main);
-        World.RunFrames(1);
+        Relaunch(1, 8);
         Assert.Equal(5, GlobalData.SelectedActiveMission.Distinct().Count(m => m >= 0));
         Assert.Equal((0, 0, 0, 0), (PlayerPrefs.GetInt("MissionValue0", 9), PlayerPrefs.GetInt("isCompliteMission2", 9), PlayerPrefs.GetInt("CountDayliStars", 9), PlayerPrefs.GetInt("CountWeekStars", 9)));
         Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("DayMissionWeek"));

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
 // Behaviour, MonoBehaviour): fake null, Destroy, Instantiate, FindObjectOfType and the lifecycle
-// messages. Not the engine; only what the game's scripts call. See stubs/README in README.md.
+// messages. Not the engine; only what the game's scripts call (README names the stand-ins).
 using System.Collections;
 using System.Reflection;
 
