@@ -66,6 +66,17 @@ public class BotTests : Host
     }
 
     [Fact]
+    public void BotsTargetTheNearestOfTheOtherBotsAndThePlayer()
+    {
+        Match();
+        var (first, second) = (Spawn(12), Spawn(13));
+        Assert.Equal((second.gameObject, first.gameObject), (first.Target, second.Target));
+        second.transform.parent.position = new Vector3(s.Player.transform.position.x + 30, 0);
+        World.RunFrames(1);
+        Assert.Equal(s.Player.gameObject, first.Target);
+    }
+
+    [Fact]
     public void AGunBotApproachesKeepsItsDistanceAndShoots()
     {
         Match();
