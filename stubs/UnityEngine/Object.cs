@@ -62,7 +62,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool isAsset;
-        internal string scene;
         internal long order;
 
         public string tag = "Untagged";

@@ -61,7 +61,6 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             go.order = counter++;
-            go.scene = activeScene;
             objects.Add(go);
         }
 
