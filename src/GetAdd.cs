@@ -16,5 +16,6 @@ public class GetAdd : MonoBehaviour
     public void ASGetAdd(int num)
     {
         GlobalData.Diamond += num;
+        PlayerPrefs.SetInt("Diamond", GlobalData.Diamond);
     }
 }

@@ -109,6 +109,7 @@ public class Main : MonoBehaviour
         {
             NameInput.text = GlobalData.Nickname;
             FlagSelected.sprite = AllFalgSprite.Find(x => x.name == GlobalData.nameFlag); 
+            numberFlag = GlobalData.nameFlag;
         }
 
         for (int i = 0; i < NoADSButtons.Length; i++)
@@ -318,6 +319,8 @@ public class Main : MonoBehaviour
             NoADSButtons[i].SetActive(false);
         }
 
+        GlobalData.NoADSPurchaser = 1;
+        PlayerPrefs.SetInt("NoADSPurchaser", GlobalData.NoADSPurchaser);
     }
 
     IEnumerator StartLogoCorountine()

@@ -72,6 +72,12 @@ public class MissionManager : MonoBehaviour
                     GlobalData.MissionValue[i] = 0;
                     PlayerPrefs.SetInt("MissionValue" + i, GlobalData.MissionValue[i]);
                 }
+
+                for(int i = 0;i < 3;i++)
+                {
+                    GlobalData.isOpenedChest[i] = 0;
+                    PlayerPrefs.SetInt("isOpenedChest" + i, GlobalData.isOpenedChest[i]);
+                }
             }
 
             if(week < -6)
@@ -80,6 +86,12 @@ public class MissionManager : MonoBehaviour
 
                 GlobalData.CountWeekStars = 0;
                 PlayerPrefs.SetInt("CountWeekStars", GlobalData.CountWeekStars);
+
+                for(int i = 3;i < 5;i++)
+                {
+                    GlobalData.isOpenedChest[i] = 0;
+                    PlayerPrefs.SetInt("isOpenedChest" + i, GlobalData.isOpenedChest[i]);
+                }
             }
         }
 

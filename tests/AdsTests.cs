@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 public class AdsTests : Host
 {
-    static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    internal static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
     static int Shown(int id) => Debug.Logged.Count(l => l == "ChaPingId..........." + id);
 

@@ -124,7 +124,7 @@ public class GameScene
         s.Tutorial.TutorialObj = Kids(Obj("Tutorial", ui, false), 3);
         s.Tutorial.TutorialText = Ui<Text>("Text", s.Tutorial.TutorialObj.transform);
         s.Tutorial.OtherObj = Enumerable.Range(0, 10).Select(i => Obj("Hint" + i, ui, false)).ToArray();
-        Obj("Admob", root).AddComponent<Admob_Runner>();
+        Obj("Admob", root).AddComponent<Admob_Runner>().ImageADS = Ui<Image>("ADS", ui).rectTransform;
 
         MakeMap(s, minimap, ui);
         game.BotObj = MakeBot(s, bullet, pellets, blood);

@@ -10,6 +10,8 @@ public class MenuTests : Host
     public void ProfileFlagNicknameAndSettings()
     {
         PlayerPrefs.SetInt("TutorialStage", 3);
+        PlayerPrefs.SetString("Nickname", "Oleg");
+        PlayerPrefs.SetString("NumberFlag", "cn");
         var main = MainScene.Build();
         var setting = main.SettingWindow.AddComponent<Setting_Main_Manager>();
         setting.NickName = MainScene.Ui<Text>("Nick", main.SettingWindow.transform);
@@ -20,25 +22,16 @@ public class MenuTests : Host
 
         main.OpenEditorCharaters("setting_screen");
         World.RunSeconds(0.55f);
-        Assert.Equal((false, true), (main.MainWindow.activeSelf, main.StartMainWindow.activeSelf));
-        main.OpenSelectedFlagWindow(true);
-        Assert.Equal("Close", main.BlackPanel.CurrentState);
-        World.RunSeconds(0.55f);
-        Assert.Equal((true, false, "Open"), (main.SelectFlagWindow.activeSelf, main.StartMainWindow.activeSelf, main.BlackPanel.CurrentState));
-        main.SelectFlag(FlagButton("ru"));
-        Assert.Equal(("ru", "ru"), (main.FlagSelected.sprite.name, main.FlagImageMain.sprite.name));
-        World.RunSeconds(0.55f);
-        Assert.Equal((false, true), (main.SelectFlagWindow.activeSelf, main.StartMainWindow.activeSelf));
-
+        Assert.Equal((false, true, "Oleg", "cn"), (main.MainWindow.activeSelf, main.StartMainWindow.activeSelf, main.NameInput.text, main.FlagSelected.sprite.name));
         main.NameInput.text = "";
         main.StartMain();
         World.RunSeconds(1.1f);
         Assert.True(main.StartMainWindow.activeSelf);
-        Assert.False(PlayerPrefs.HasKey("Nickname"));
+        Assert.Equal("Oleg", PlayerPrefs.GetString("Nickname"));
 
-        main.NameInput.text = "Bob";
+        main.NameInput.text = "Olga";
         main.StartMain();
-        Assert.Equal(("Bob", "ru", "Bob"), (PlayerPrefs.GetString("Nickname"), PlayerPrefs.GetString("NumberFlag"), main.NicknameMain.text));
+        Assert.Equal(("Olga", "cn", "cn", "Olga"), (PlayerPrefs.GetString("Nickname"), PlayerPrefs.GetString("NumberFlag"), GlobalData.nameFlag, main.NicknameMain.text));
         World.RunSeconds(0.55f);
         Assert.Equal((false, true), (main.StartMainWindow.activeSelf, main.MainWindow.activeSelf));
         Assert.False(main.dayManager.RewardWindow.activeSelf);
@@ -48,10 +41,22 @@ public class MenuTests : Host
         main.OpenSetting(true);
         World.RunSeconds(0.55f);
         Assert.Equal((true, false), (main.SettingWindow.activeSelf, main.MainWindow.activeSelf));
-        Assert.Equal(("Bob", "ru"), (setting.NickName.text, setting.FlagImage.sprite.name));
+        Assert.Equal(("Olga", "cn"), (setting.NickName.text, setting.FlagImage.sprite.name));
         main.OpenSetting(false);
         World.RunSeconds(0.55f);
         Assert.Equal((false, true), (main.SettingWindow.activeSelf, main.MainWindow.activeSelf));
+
+        main.OpenSelectedFlagWindow(true);
+        Assert.Equal("Close", main.BlackPanel.CurrentState);
+        World.RunSeconds(0.55f);
+        Assert.Equal((true, false, "Open"), (main.SelectFlagWindow.activeSelf, main.StartMainWindow.activeSelf, main.BlackPanel.CurrentState));
+        main.SelectFlag(FlagButton("ru"));
+        Assert.Equal(("ru", "ru"), (main.FlagSelected.sprite.name, main.FlagImageMain.sprite.name));
+        World.RunSeconds(0.55f);
+        Assert.Equal((false, true), (main.SelectFlagWindow.activeSelf, main.StartMainWindow.activeSelf));
+        main.NameInput.text = "Bob";
+        main.StartMain();
+        Assert.Equal(("Bob", "ru"), (PlayerPrefs.GetString("Nickname"), PlayerPrefs.GetString("NumberFlag")));
     }
 
     [Fact]
@@ -177,12 +182,22 @@ public class MenuTests : Host
         Assert.All(main.NoADSButtons, b => Assert.True(b.activeSelf));
         main.NoADSPurchase();
         Assert.All(main.NoADSButtons, b => Assert.False(b.activeSelf));
+        int paid = PlayerPrefs.GetInt("NoADSPurchaser");
+        Assert.Equal((1, 1), (paid, GlobalData.NoADSPurchaser));
 
         Restart();
-        PlayerPrefs.SetInt("NoADSPurchaser", 1);
+        PlayerPrefs.SetInt("NoADSPurchaser", paid);
         main = MainScene.Build();
         World.RunFrames(1);
         Assert.All(main.NoADSButtons, b => Assert.False(b.activeSelf));
+        var match = GameScene.Build();
+        World.RunFrames(1);
+        var admob = Find<Admob_Runner>();
+        Assert.False(admob.ImageADS.gameObject.activeSelf);
+        match.Game.GameOver();
+        World.RunSeconds(0.55f);
+        Assert.True(match.Game.GameOverWindow.activeSelf);
+        Assert.Equal(0, AdsTests.Private<GoogleMobileAds.Api.InterstitialAd>(admob, "interstitial").ShowCount);
     }
 }
 

@@ -191,13 +191,16 @@ public class RewardTests : Host
             PlayerPrefs.SetInt("CountWeekStars", 40);
             PlayerPrefs.SetInt("ChestCount0", 0);
             PlayerPrefs.SetInt("ChestCount1", 0);
+            for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("isOpenedChest" + i, 1);
             var (_, _, made, _) = Windows.Rewards(MainScene.Build());
             World.RunFrames(1);
             return made;
         }
 
+        int[] Opened() => Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("isOpenedChest" + i)).ToArray();
         missions = Relaunch(0, 2);
         Assert.Equal(new[] { 0, 4, 6, 3, 1 }, GlobalData.SelectedActiveMission);
+        Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Opened());
         Assert.Equal(("2/5", "获取", "完成", "0/5", "0/15"), (Claim(missions, 0), Claim(missions, 1), Claim(missions, 2), Claim(missions, 3), Claim(missions, 4)));
         Assert.True(Case(missions, 1).GetChild(5).GetComponent<Button>().interactable);
         Assert.False(Case(missions, 0).GetChild(5).GetComponent<Button>().interactable);
@@ -212,7 +215,11 @@ public class RewardTests : Host
             PlayerPrefs.GetInt("CountWeekStars"), PlayerPrefs.GetInt("isCompliteMission1")));
         Assert.Equal(("完成", true, "60"), (Claim(missions, 1), Case(missions, 1).GetChild(6).gameObject.activeSelf, missions.WeekStarText.text));
 
+        Relaunch(1, 2);
+        Assert.Equal(new[] { 0, 0, 0, 1, 1 }, Opened());
+        Assert.Equal(new[] { 0, 0, 0, 1, 1 }, GlobalData.isOpenedChest);
         Relaunch(1, 8);
+        Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Opened());
         Assert.Equal(5, GlobalData.SelectedActiveMission.Distinct().Count(m => m >= 0));
         Assert.Equal((0, 0, 0, 0), (PlayerPrefs.GetInt("MissionValue0", 9), PlayerPrefs.GetInt("isCompliteMission2", 9), PlayerPrefs.GetInt("CountDayliStars", 9), PlayerPrefs.GetInt("CountWeekStars", 9)));
         Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("DayMissionWeek"));

@@ -109,6 +109,6 @@ public class ShopTests : Host
         shop.ASGetAdd(10);
         Assert.Equal((15, 15), (GlobalData.Diamond, PlayerPrefs.GetInt("Diamond")));
         grant.ASGetAdd(3);
-        Assert.Equal(18, GlobalData.Diamond);
+        Assert.Equal((18, 18), (GlobalData.Diamond, PlayerPrefs.GetInt("Diamond")));
     }
 }
