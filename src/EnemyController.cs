@@ -79,6 +79,9 @@ public class EnemyController : MonoBehaviour
         PlayerObj = GameObject.FindGameObjectWithTag("Player");
         MainCollider = GetComponent<CapsuleCollider2D>();
 
+        // Выбор рандомного оружия
+        randomWeapon = Random.Range(0, 3);
+
         // Стартовое оружие зависит от этапа обучения
         if (GlobalData.TutorialStage >= 3)
         {
@@ -106,8 +109,6 @@ public class EnemyController : MonoBehaviour
         // Генерация рандомного имени и флага
         GenerateNameAndFlag();
 
-        // Выбор рандомного оружия
-        randomWeapon = Random.Range(0, 3);
         SkinManager();
     }
     private void FixedUpdate()
@@ -198,7 +199,7 @@ public class EnemyController : MonoBehaviour
                 CurrentWeapon = Weapons[0].GetComponent<WeaponManager>();
                 ChangeWeapon(0);
             }
-            else if (randomWeapon == 2)
+            else if (randomWeapon == 1)
             {
 
                 Weapons[1] = AllWeapons[1];
@@ -332,6 +333,7 @@ public class EnemyController : MonoBehaviour
     void TargetEnemyManager()
     {
         List<float> dist = new List<float>();
+        List<GameObject> near = new List<GameObject>();
         if (gManager.AllBots.Count > 1)
         {
             for (int i = 0; i < gManager.AllBots.Count; i++)
@@ -344,13 +346,14 @@ public class EnemyController : MonoBehaviour
 
                         // Длины добавляются в список 
                         dist.Add(Vector2.Distance(transform.position, gManager.AllBots[i].transform.position));
+                        near.Add(gManager.AllBots[i]);
                     }
 
-                    //  Если список  список больше чем 1 
-                    if (dist.Count > 1)
+                    //  Если список  список больше чем 0 
+                    if (dist.Count > 0)
                     {
                         // Выбор короткой длины и присваиваем индекс для игрока
-                        TargetEnemy = (Vector2.Distance(transform.position, gManager.AllBots[dist.IndexOf(dist.Min())].transform.position) < Vector2.Distance(transform.position, PlayerObj.transform.position) ? gManager.AllBots[dist.IndexOf(dist.Min())] : PlayerObj);
+                        TargetEnemy = (Vector2.Distance(transform.position, near[dist.IndexOf(dist.Min())].transform.position) < Vector2.Distance(transform.position, PlayerObj.transform.position) ? near[dist.IndexOf(dist.Min())] : PlayerObj);
                     }
                     else
                     {

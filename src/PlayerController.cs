@@ -685,7 +685,6 @@ public class PlayerController : MonoBehaviour
         if (!isDead)
         {
             isDead = true;
-            gManager.GeneralCountPlayers--;
             gManager.SpawnDeadInfo(FlagImage.sprite, PlayerName.text);
             Body.SetActive(false);
             PhisicsBody.SetActive(true);

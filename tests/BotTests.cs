@@ -49,8 +49,18 @@ public class BotTests : Host
         Assert.All(bots.Where(b => !b.EyesObj.activeSelf), b => Assert.Contains(b.HeadSkin, h => h.activeSelf));
     }
 
+    [Fact]
+    public void InTheFirstThirtySecondsABotStartsWithTheBatThePistolOrBareHands()
+    {
+        Match();
+        (g.GeneralCountPlayers, g.SessionTime) = (30, 10);
+        g.SpawnBot(g.LevelIsCurrent.transform, 12);
+        World.RunFrames(1);
+        var start = g.AllBots.Select(b => b.GetComponent<EnemyController>()).Select(b => (b.CurrentWeapon?.name, b.typeWeapon)).Distinct();
+        Assert.Equal(new (string, int)[] { (null, 0), ("Bat", 0), ("Pistol", 1) }, start.OrderBy(w => w.name));
+    }
+
     [Theory]
-    [InlineData(10, 1, null, 0)]
     [InlineData(50, 1, "Pistol", 1)]
     [InlineData(150, 6, "Shotgun Ak47 Sniper", 2)]
     public void TheStartWeaponFollowsTheSessionTime(float time, int wave, string weapons, int type)
@@ -74,6 +84,13 @@ public class BotTests : Host
         second.transform.parent.position = new Vector3(s.Player.transform.position.x + 30, 0);
         World.RunFrames(1);
         Assert.Equal(s.Player.gameObject, first.Target);
+
+        second.transform.parent.position = new Vector3(s.Player.transform.position.x + 23, 0);
+        var (near, nearest) = (Spawn(15), Spawn(14));
+        Assert.Equal(nearest.gameObject, first.Target);
+        nearest.transform.parent.position = new Vector3(s.Player.transform.position.x + 40, 0);
+        World.RunFrames(1);
+        Assert.Equal(near.gameObject, first.Target);
     }
 
     [Fact]

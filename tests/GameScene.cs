@@ -84,8 +84,8 @@ public class GameScene
             .Select(n => s.Prefabs[n]).ToArray();
         game.AllLevels = Zones.Select(z => MakeLevel(z, root, stage < 3 && z == level)).ToList();
         var house = Obj("house", root, false);
-        var back = Box(At(Obj(level, house.transform), -3), 1, 3, true);
-        back.offset = new Vector2(-1, 0);
+        var back = Box(At(Obj(level, house.transform), 3), 1, 3, true);
+        back.offset = new Vector2(1, 0);
         back.gameObject.AddComponent<TravelTrigger>();
         Obj("Loot", house.transform);
         game.AllHouses = new List<GameObject> { house };
@@ -142,10 +142,11 @@ public class GameScene
         int col = zone[0] - 'A', row = zone[1] - '1';
         void Exit(string to, float x, float offset)
         {
-            var exit = Box(At(Obj(to, level.transform), x), 1, 3, true);
+            bool edge = !Zones.Contains(to);
+            var exit = Box(At(Obj(to, level.transform), x), 1, 3, !edge);
             exit.offset = new Vector2(offset, 0);
             At(Obj("Entry", exit.transform), offset == 0 ? 0 : -3 * offset);
-            exit.gameObject.AddComponent<TravelTrigger>();
+            if (!edge) exit.gameObject.AddComponent<TravelTrigger>();
         }
         Exit(col > 0 ? "" + (char)('A' + col - 1) + zone[1] : "West", -20, -1);
         Exit(col < 3 ? "" + (char)('A' + col + 1) + zone[1] : "East", 20, 1);
@@ -183,8 +184,8 @@ public class GameScene
         p.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -0.5f).transform;
         p.TriggerGround = At(Obj("FeetProbe", go.transform), 0, -1).transform;
         (p.WatsIsWeapon, p.WatsIsGround, p.WatsIsAmmo) = (1 << WeaponLayer, 1 << GroundLayer, 1 << AmmoLayer);
-        p.HitCollider = Hit(go.transform, "Hand");
-        p.HitWeaponCollider = Hit(go.transform, "BatHit");
+        p.HitCollider = Hit(go.transform, "Hand", true);
+        p.HitWeaponCollider = Hit(go.transform, "BatHit", true);
         p.BagSprites = new[] { new Sprite("bag empty"), new Sprite("bag half"), new Sprite("bag full") };
         p.BagImage = Ui<Image>("Bag", ui);
         p.ArmorText = Ui<Text>("Armor", ui);
@@ -214,11 +215,12 @@ public class GameScene
         return p;
     }
 
-    static Collider2D Hit(Transform owner, string name)
+    static Collider2D Hit(Transform owner, string name, bool isPlayer)
     {
         var hit = Box(At(Obj(name, owner), -0.8f), 0.8f, 1, true);
         hit.enabled = false;
-        hit.gameObject.AddComponent<HitManager>().Damage = new[] { 10, 20 };
+        var manager = hit.gameObject.AddComponent<HitManager>();
+        (manager.Damage, manager.isPlayer) = (new[] { 10, 20 }, isPlayer);
         hit.gameObject.AddComponent<AudioSource>();
         return hit;
     }
@@ -278,9 +280,8 @@ public class GameScene
         (dead.rBody, dead.Legs) = (e.PhisicsBody.AddComponent<Rigidbody2D>(), new Rigidbody2D[0]);
         e.CanvasTransform = Obj("Canvas", go.transform).transform;
         (e.PlayerName, e.FlagImage) = (Ui<Text>("Name", e.CanvasTransform), Ui<Image>("Flag", e.CanvasTransform));
-        e.HitCollider = Hit(go.transform, "Hand");
-        e.HitWeaponCollider = Hit(go.transform, "BatHit");
-        foreach (var h in new[] { e.HitCollider, e.HitWeaponCollider }) h.GetComponent<HitManager>().isPlayer = false;
+        e.HitCollider = Hit(go.transform, "Hand", false);
+        e.HitWeaponCollider = Hit(go.transform, "BatHit", false);
         (e.BagHandle, e.BagPistol, e.BagMashinegun) = (Bag(go, "BagHandle", "Bat"), Bag(go, "BagPistol", "Pistol"), Bag(go, "BagGun", "Shotgun", "Ak47", "Sniper"));
         e.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -0.5f).transform;
         e.WatsIsWeapon = 1 << WeaponLayer;

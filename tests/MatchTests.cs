@@ -44,6 +44,9 @@ public class MatchTests : Host
         Assert.All(g.AllBots, b => Assert.Equal(g.LevelIsCurrent.transform, b.transform.parent.parent));
 
         g.AllBots.ForEach(b => Object.Destroy(b.transform.parent.gameObject));
+        MoveTo(-20.5f);
+        World.RunSeconds(0.55f);
+        Assert.Equal(("A2", true), (g.currentNameLevel, g.AllLevels[1].activeSelf));
         MoveTo(8);
         World.RunFrames(5);
         Assert.True(g.TravelButton.activeSelf && g.TravelButton.transform.parent.gameObject.activeSelf);
@@ -56,14 +59,15 @@ public class MatchTests : Host
         Assert.False(g.TravelButton.activeSelf);
 
         MoveTo(4);
-        World.RunFrames(5);
+        s.Player.transform.localScale = new Vector3(-1, 1);
+        World.RunSeconds(1);
         Assert.True(g.TravelButtonHouse.activeSelf);
         g.AllHouses[0].transform.GetChild(0).name = "A3";
         g.TravelHouseButtonDown();
         World.RunSeconds(0.55f);
         Assert.Equal(("house", false, true), (g.currentNameLevel, s.Camera.enabled, g.AllHouses[0].activeSelf));
         Assert.Equal(-1f, s.Player.transform.position.x);
-        MoveTo(-3.5f);
+        MoveTo(3.5f);
         World.RunSeconds(0.55f);
         Assert.Equal(("A3", 4f, true), (g.currentNameLevel, s.Player.transform.position.x, s.Camera.enabled));
     }

@@ -217,16 +217,17 @@ public class PlayerTests : Host
     public void TheShotgunFiresFivePelletsAndBareHandsHit()
     {
         Match();
-        var bot = Bot(-1.2f);
+        GlobalData.SelectedActiveMission[0] = 12;
+        var bot = Bot(-1.2f, 10);
         World.RunFrames(2);
         p.gameObject.SendMessage("ShootEffect");
         World.RunFrames(3);
-        Assert.InRange(bot.Health, 80, 90);
+        Assert.Equal((true, 1, 1), (bot.Health <= 0, s.Game.CountKill, PlayerPrefs.GetInt("MissionValue12")));
         Assert.False(p.HitCollider.enabled);
 
         Drop("Shotgun", 0, 5);
         World.RunFrames(3);
-        bot.transform.position = new Vector3(p.transform.position.x - 3, 0);
+        bot = Bot(-3);
         p.gameObject.SendMessage("ShootEffect");
         World.RunFrames(1);
         var pellets = Object.FindObjectOfType<Bullet_Shotgun>();
@@ -299,13 +300,17 @@ public class PlayerTests : Host
     public void DeathHandsTheBodyToPhysicsAndEndsTheMatch()
     {
         Match();
+        s.Game.GeneralCountPlayers = 2;
         p.Health = 10;
         p.Damage(40, 1, Vector2.zero);
         Assert.Equal(("0", false, true, false), (p.HealthText.text, p.Body.activeSelf, p.PhisicsBody.activeSelf, p.enabled));
-        Assert.Equal((29, GlobalData.Nickname), (s.Game.GeneralCountPlayers, s.Game.DeadInfoObj.transform.GetChild(0).GetChild(1).GetComponent<Text>().text));
+        Assert.Equal(GlobalData.Nickname, s.Game.DeadInfoObj.transform.GetChild(0).GetChild(1).GetComponent<Text>().text);
         Assert.Equal(RigidbodyType2D.Static, p.GetComponent<Rigidbody2D>().bodyType);
         World.RunSeconds(0.55f);
         Assert.True(s.Game.GameOverWindow.activeSelf && s.Game.isPlayerDead);
-        Assert.Equal("#29", s.Game.NumberTop.text);
+        Assert.Equal(("#2", "你在上面 10!"), (s.Game.NumberTop.text, s.Game.Title.text));
+        World.RunSeconds(1);
+        int coins = int.Parse(s.Game.RewardCoin.text);
+        Assert.Equal((true, 100 + coins, 0), (coins < 10, PlayerPrefs.GetInt("Coin"), PlayerPrefs.GetInt("MissionValue4")));
     }
 }

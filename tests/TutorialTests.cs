@@ -127,7 +127,7 @@ public class TutorialTests : Host
         Assert.StartsWith("一种优秀的近战武器", Shown);
         Assert.True(t.OtherObj[4].activeSelf && !s.Map.ImageTarget.gameObject.activeSelf);
         t.CloseTutorial();
-        MoveTo(-3.5f);
+        MoveTo(3.5f);
         World.RunSeconds(0.6f);
         MoveTo(-8);
         World.RunFrames(5);
