@@ -42,7 +42,7 @@ public class AdsTests : Host
 
         Android_Unity_Ads.HengFuShow(1);
         Assert.Equal("showBanner(0)", AndroidJavaObject.Calls.Last());
-        var first = Android_Unity_Ads.m_Android_Unity_Ads;
+        var first = Find<Android_Unity_Ads>();
         var second = MainScene.Obj("Ads", null).AddComponent<Android_Unity_Ads>();
         World.RunFrames(1);
         Assert.True(second == null);

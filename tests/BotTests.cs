@@ -129,7 +129,7 @@ public class BotTests : Host
         Assert.False(bot.HitCollider.enabled);
 
         bot.transform.parent.position = new Vector3(s.Player.transform.position.x + 8, 0);
-        var shotgun = Object.Instantiate(s.Prefabs["Shotgun"], new Vector3(bot.transform.position.x + 2, -0.8f), Quaternion.identity);
+        var shotgun = Object.Instantiate(s.Prefabs["Shotgun"], new Vector3(bot.transform.position.x + 2, -1.3f), Quaternion.identity);
         shotgun.name = "Shotgun";
         World.RunSeconds(1.5f);
         Assert.True(shotgun == null);
@@ -147,7 +147,7 @@ public class BotTests : Host
     {
         Match(stage);
         GlobalData.SelectedActiveMission = new List<int> { 0, 8, 12, 13, 1 };
-        Object.Instantiate(s.Prefabs["Pistol"], new Vector3(s.Player.transform.position.x, -0.8f), Quaternion.identity).name = "Pistol";
+        Object.Instantiate(s.Prefabs["Pistol"], new Vector3(s.Player.transform.position.x, -1.3f), Quaternion.identity).name = "Pistol";
         World.RunFrames(2);
         s.Tutorial.step = 4;
         var bot = Spawn(5, 50);

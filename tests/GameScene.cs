@@ -69,7 +69,7 @@ public class GameScene
         var ui = Obj("Canvas", root).transform;
         var minimap = Obj("MiniMap", ui);
 
-        var bullet = Prefab("Bullet", b => { b.AddComponent<BulletManager>(); b.AddComponent<Rigidbody2D>(); Box(b, 0.2f, 0.2f, true); });
+        var bullet = Prefab("Bullet", b => { b.AddComponent<BulletManager>(); b.AddComponent<Rigidbody2D>().gravityScale = 0; Box(b, 0.2f, 0.2f, true); });
         var pellets = Prefab("BulletShotgun", b => b.AddComponent<Bullet_Shotgun>().Bullet = bullet);
         var blood = World.Prefab("Blood");
         foreach (var name in WeaponNames) s.Prefabs[name] = Weapon(name, null, 10).gameObject;
@@ -110,7 +110,7 @@ public class GameScene
             (Ui<Text>("Nick", ui), Ui<Text>("Title", ui), Ui<Text>("KillsOver", ui), Ui<Text>("Top", ui), Ui<Text>("Coins", ui));
         game.VideoRewardedButton = Obj("VideoReward", ui);
 
-        var floor = Box(At(Obj("Floor", root), 0, -1.5f), 200, 1, false, GroundLayer);
+        var floor = Box(At(Obj("Floor", root), 0, -2.5f), 200, 2, false, GroundLayer);
         floor.tag = "Floor";
         var player = s.Player = MakePlayer(At(Obj("PlayerRoot", root), 0).transform, ui, bullet, pellets, blood, s.Prefabs);
         player.transform.localPosition = new Vector3(-10, 0);
@@ -138,7 +138,7 @@ public class GameScene
         var level = Obj(zone, root, active);
         var ground = Obj("Ground", level.transform);
         var loot = Obj("Loot", ground.transform);
-        At(Obj("Spot", loot.transform), 5, -0.8f);
+        At(Obj("Spot", loot.transform), 5, -1.3f);
         int col = zone[0] - 'A', row = zone[1] - '1';
         void Exit(string to, float x, float offset)
         {
@@ -166,7 +166,7 @@ public class GameScene
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<Animator>();
         var body = go.AddComponent<CapsuleCollider2D>();
-        body.size = new Vector2(0.5f, 2.76f);
+        (body.size, body.offset) = (new Vector2(0.5f, 2.76f), new Vector2(0, -0.12f));
         (p.Health, p.Bullet, p.BulletShotgun, p.ParticleBlood, p.ParticleExtraBlood) = (100, bullet, pellets, blood, blood);
         p.WeaponsCase = WeaponNames.Select(n => Weapon(n, go.transform, 0, p).gameObject).ToList();
         p.PrefabWeapons = WeaponNames.Select(n => prefabs[n]).ToList();
@@ -181,8 +181,8 @@ public class GameScene
         var dead = p.PhisicsBody.AddComponent<DeadScript>();
         (dead.rBody, dead.Legs) = (p.PhisicsBody.AddComponent<Rigidbody2D>(), new Rigidbody2D[0]);
         p.DragButton = Obj("Drag", ui, false);
-        p.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -0.5f).transform;
-        p.TriggerGround = At(Obj("FeetProbe", go.transform), 0, -1).transform;
+        p.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -1).transform;
+        p.TriggerGround = At(Obj("FeetProbe", go.transform), 0, -1.5f).transform;
         (p.WatsIsWeapon, p.WatsIsGround, p.WatsIsAmmo) = (1 << WeaponLayer, 1 << GroundLayer, 1 << AmmoLayer);
         p.HitCollider = Hit(go.transform, "Hand", true);
         p.HitWeaponCollider = Hit(go.transform, "BatHit", true);
@@ -267,7 +267,8 @@ public class GameScene
         var e = go.AddComponent<EnemyController>();
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<Animator>();
-        go.AddComponent<CapsuleCollider2D>().size = new Vector2(0.5f, 2.76f);
+        var body = go.AddComponent<CapsuleCollider2D>();
+        (body.size, body.offset) = (new Vector2(0.5f, 2.76f), new Vector2(0, -0.12f));
         (e.Health, e.Bullet, e.BulletShotgun, e.ParticleBlood, e.ParticleExtraBlood) = (100, bullet, pellets, blood, blood);
         e.AllWeapons = WeaponNames.Select(n => Weapon(n, go.transform, 30, s.Player).gameObject).ToList();
         foreach (var w in e.AllWeapons) (w.GetComponent<WeaponManager>().isPlayerWeapon, w.GetComponent<WeaponManager>().anim) = (false, go.GetComponent<Animator>());
@@ -283,7 +284,7 @@ public class GameScene
         e.HitCollider = Hit(go.transform, "Hand", false);
         e.HitWeaponCollider = Hit(go.transform, "BatHit", false);
         (e.BagHandle, e.BagPistol, e.BagMashinegun) = (Bag(go, "BagHandle", "Bat"), Bag(go, "BagPistol", "Pistol"), Bag(go, "BagGun", "Shotgun", "Ak47", "Sniper"));
-        e.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -0.5f).transform;
+        e.TriggerWeapon = At(Obj("HandProbe", go.transform), 0, -1).transform;
         e.WatsIsWeapon = 1 << WeaponLayer;
         GameObject[] Skins(string part) => Enumerable.Range(0, 10).Select(i => Obj(part + i, go.transform, false)).ToArray();
         (e.HeadSkin, e.BodySkin, e.RightHandSkin, e.RightHandmSkin, e.LeftHandSkin) = (Skins("Head"), Skins("Body"), Skins("RHand"), Skins("RHandm"), Skins("LHand"));

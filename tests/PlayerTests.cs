@@ -17,7 +17,7 @@ public class PlayerTests : Host
 
     GameObject Drop(string prefab, float dx, int ammo = -1)
     {
-        var go = Object.Instantiate(s.Prefabs[prefab], new Vector3(p.transform.position.x + dx, -0.8f), Quaternion.identity);
+        var go = Object.Instantiate(s.Prefabs[prefab], new Vector3(p.transform.position.x + dx, -1.3f), Quaternion.identity);
         go.name = prefab;
         if (ammo >= 0) go.GetComponent<WeaponManager>().AmmoCount = ammo;
         return go;
@@ -67,9 +67,13 @@ public class PlayerTests : Host
         World.RunFrames(2);
         Assert.Equal((-2f, -1f, true), (Velocity.x, p.transform.localScale.x, p.GetComponent<Animator>().GetBool("isBack")));
         aim.OnPointerUp(Touch(40));
+        World.RunFrames(2);
+        Assert.Equal(-4.5f, Velocity.x);
         move.OnPointerUp(Touch(-40));
         Assert.False(p.isMobileInput || p.isAttackMobile);
         Assert.Equal(Vector3.zero, (Vector3)move.transform.GetChild(0).GetComponent<Image>().rectTransform.anchoredPosition);
+        World.RunSeconds(1.2f);
+        Assert.Equal(0f, Velocity.x);
     }
 
     [Fact]
@@ -90,9 +94,13 @@ public class PlayerTests : Host
         Assert.Equal(16f, Velocity.y, 3);
         Assert.False(Hand("Pistol").isReload);
         World.RunSeconds(0.2f);
+        float rising = Velocity.y;
         p.Jump();
-        Assert.Equal(16f, Velocity.y, 3);
+        Assert.Equal(rising, Velocity.y);
         Assert.True(p.GetComponent<Collider2D>().isTrigger);
+        World.RunSeconds(3.5f);
+        Assert.Equal((0f, false), (Velocity.y, p.GetComponent<Collider2D>().isTrigger));
+        Assert.InRange(p.transform.position.y, -0.03f, 0);
 
         p.GetComponent<Rigidbody2D>().velocity = new Vector2(3, 0);
         World.RunFrames(1);
@@ -164,22 +172,22 @@ public class PlayerTests : Host
         World.RunFrames(3);
         var pistol = Hand("Pistol");
         var aim = Stick(true);
-        aim.OnPointerDown(Touch(-40));
+        aim.OnPointerDown(Touch(40));
         World.RunSeconds(1);
         Assert.Equal((11, "pistol Shoot"), (pistol.AmmoCaseCount, p.GetComponent<Animator>().CurrentState));
-        aim.OnPointerUp(Touch(-40));
+        aim.OnPointerUp(Touch(40));
         World.RunFrames(1);
-        aim.OnPointerDown(Touch(-40));
+        aim.OnPointerDown(Touch(40));
         World.RunFrames(1);
         Assert.Equal(10, pistol.AmmoCaseCount);
-        aim.OnPointerUp(Touch(-40));
+        aim.OnPointerUp(Touch(40));
 
-        var bot = Bot(-3, 10);
+        var bot = Bot(3, 10);
         World.RunFrames(1);
         p.gameObject.SendMessage("ShootEffect");
         Assert.True(Object.FindObjectOfType<BulletManager>().isPlayer);
         World.RunSeconds(0.3f);
-        Assert.True(bot.Health <= 0);
+        Assert.Equal((true, 100f), (bot.Health <= 0, p.Health));
         Assert.Equal((1, 29), (s.Game.CountKill, s.Game.GeneralCountPlayers));
         Assert.True(bot.PhisicsBody.activeSelf && s.Game.DeadInfoObj.activeSelf);
 

@@ -75,6 +75,7 @@ public class TutorialTests : Host
     public void TheTutorialLevelTeachesEachStepToTheEnd()
     {
         GlobalData.LevelPlayer = 1;
+        Random.InitState(1);
         var s = GameScene.Build(0, "B2");
         var (g, p) = (s.Game, s.Player);
         t = s.Tutorial;
@@ -97,7 +98,7 @@ public class TutorialTests : Host
         var house = g.AllHouses[0].transform;
         house.GetChild(0).name = "B2";
         foreach (var item in new[] { "Bat", "Kit" })
-            Object.Instantiate(s.Prefabs[item], house).transform.localPosition = new Vector3(-1, -0.8f);
+            Object.Instantiate(s.Prefabs[item], house).transform.localPosition = new Vector3(-1, -1.3f);
         house.GetChild(2).name = "Bat";
         house.GetChild(3).name = "Kit";
         void MoveTo(float x) => p.transform.position = new Vector3(x, 0);
@@ -144,8 +145,9 @@ public class TutorialTests : Host
         World.RunFrames(3);
         var pistol = g.AllWeapons.Last();
         Assert.Equal(("Pistol", 35), (pistol.name, pistol.GetComponent<WeaponManager>().AmmoCount));
-        pistol.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        pistol.transform.position = new Vector3(p.transform.position.x, -0.8f);
+        World.RunSeconds(3.5f);
+        Assert.Equal((-1.35f, 0f), ((float)Math.Round(pistol.transform.position.y, 2), pistol.GetComponent<Rigidbody2D>().velocity.magnitude));
+        MoveTo(pistol.transform.position.x);
         World.RunSeconds(0.3f);
         Assert.Equal((p.WeaponsCase[1], 5), (p.WeaponsEqipid[1], t.step));
         Assert.StartsWith("现在你有了真正的武器", Shown);

@@ -1,6 +1,8 @@
-// Stand-in for Unity's plain 2D physics: bodies moved by their velocity each physics step (no
-// gravity), colliders as axis-aligned boxes at the object's position plus offset, OverlapCircle by
-// layer, and the trigger enter/stay/exit messages. Not the engine.
+// Stand-in for Unity's plain 2D physics: bodies moved by their velocity each physics step, Dynamic
+// ones falling under gravity and stopped by the solid colliders that have no moving body (pushed out
+// the shorter way, with ground friction while on top), colliders as axis-aligned boxes at the
+// object's position plus offset, OverlapCircle by layer, and the trigger enter/stay/exit messages.
+// Moving bodies pass through each other. Not the engine.
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
@@ -18,6 +20,7 @@ namespace UnityEngine
         public Vector2 velocity;
         public float mass = 1;
         public float rotation;
+        public float gravityScale = 1;
         public RigidbodyType2D bodyType;
 
         public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime / mass;
@@ -58,7 +61,11 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        const float Friction = 0.4f;
+
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        public static Vector2 gravity = new Vector2(0, -9.81f);
 
         internal static void Reset() => touching.Clear();
 
@@ -82,13 +89,31 @@ namespace UnityEngine
             return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y;
         }
 
+        /// <summary>The body a collider moves with: the nearest Rigidbody2D on its object or a parent.</summary>
+        static Rigidbody2D BodyOf(Collider2D c)
+        {
+            for (var t = c.transform; t != null; t = t.parentT)
+                if (t.gameObject.GetComponent<Rigidbody2D>() is Rigidbody2D body) return body;
+            return null;
+        }
+
+        static bool Moves(Rigidbody2D body) => body != null && !body.destroyed && body.bodyType != RigidbodyType2D.Static;
+
         internal static void Step(List<GameObject> live)
         {
-            foreach (var body in live.SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
-                if (!body.destroyed && body.bodyType != RigidbodyType2D.Static)
-                    body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
-
             var colliders = live.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
+            var solid = colliders.Where(c => !c.isTrigger && !Moves(BodyOf(c))).ToList();
+            foreach (var body in live.SelectMany(g => g.components.OfType<Rigidbody2D>()).Where(Moves).ToList())
+            {
+                bool dynamic = body.bodyType == RigidbodyType2D.Dynamic;
+                if (dynamic) body.velocity += gravity * body.gravityScale * Time.fixedDeltaTime;
+                body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
+                if (!dynamic) continue;
+                foreach (var own in colliders.Where(c => !c.isTrigger && BodyOf(c) == body))
+                    foreach (var wall in solid)
+                        if (Overlap(own, wall)) PushOut(body, own, wall);
+            }
+
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -99,6 +124,39 @@ namespace UnityEngine
             foreach (var pair in now) Send(pair, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Send(pair, "OnTriggerExit2D");
             touching = now;
+        }
+
+        /// <summary>Pushes the body out of a solid collider the shorter way and stops its velocity into it;
+        /// on top of it, ground friction slows the horizontal speed to rest.</summary>
+        static void PushOut(Rigidbody2D body, Collider2D own, Collider2D wall)
+        {
+            var (amin, amax) = own.Box;
+            var (bmin, bmax) = wall.Box;
+            float up = bmax.y - amin.y, down = amax.y - bmin.y, left = amax.x - bmin.x, right = bmax.x - amin.x;
+            float least = Math.Min(Math.Min(up, down), Math.Min(left, right));
+            var v = body.velocity;
+            if (least == up)
+            {
+                body.transform.position += new Vector3(0, up);
+                float slow = Friction * gravity.magnitude * body.gravityScale * Time.fixedDeltaTime;
+                v = new Vector2(Math.Sign(v.x) * Math.Max(0, Math.Abs(v.x) - slow), Math.Max(0, v.y));
+            }
+            else if (least == down)
+            {
+                body.transform.position -= new Vector3(0, down);
+                v.y = Math.Min(0, v.y);
+            }
+            else if (least == left)
+            {
+                body.transform.position -= new Vector3(left, 0);
+                v.x = Math.Min(0, v.x);
+            }
+            else
+            {
+                body.transform.position += new Vector3(right, 0);
+                v.x = Math.Max(0, v.x);
+            }
+            body.velocity = v;
         }
 
         static void Send((Collider2D a, Collider2D b) pair, string message)

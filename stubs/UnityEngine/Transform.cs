@@ -1,6 +1,7 @@
 // Stand-in for Unity's Transform and RectTransform: parent and ordered children, position as the
-// parent's position plus localPosition (parents' rotation and scale are not applied), scale and
-// rotation kept as data. Not the engine; only what the game's scripts call.
+// parent's position plus localPosition scaled by the parents' scale (so x scale -1 mirrors the
+// children; parents' rotation is not applied), rotation kept as data. Not the engine; only what
+// the game's scripts call.
 using System.Collections;
 
 namespace UnityEngine
@@ -16,9 +17,15 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentT == null ? localPosition : parentT.position + localPosition;
-            set => localPosition = parentT == null ? value : value - parentT.position;
+            get => parentT == null ? localPosition : parentT.position + Scale(localPosition, parentT.LossyScale);
+            set => localPosition = parentT == null ? value : Unscale(value - parentT.position, parentT.LossyScale);
         }
+
+        internal Vector3 LossyScale => parentT == null ? localScale : Scale(localScale, parentT.LossyScale);
+
+        static Vector3 Scale(Vector3 v, Vector3 s) => new Vector3(v.x * s.x, v.y * s.y, v.z * s.z);
+
+        static Vector3 Unscale(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;

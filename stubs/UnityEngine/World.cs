@@ -23,9 +23,15 @@ namespace UnityEngine
 
         static long Frame { get; set; }
 
-        /// <summary>Empties the world: no objects, scene Main, time reset, empty PlayerPrefs, empty log.</summary>
+        /// <summary>Empties the world as a new process would: the old objects destroyed (fake null, no
+        /// messages), scene Main, time reset, empty PlayerPrefs, empty log.</summary>
         public static void Reset(string scene = "Main")
         {
+            foreach (var g in objects)
+            {
+                g.destroyed = true;
+                foreach (var c in g.components) c.destroyed = true;
+            }
             objects.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
