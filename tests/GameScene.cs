@@ -163,10 +163,7 @@ public class GameScene
         var go = Obj("Player", root);
         go.tag = "Player";
         var p = go.AddComponent<PlayerController>();
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<Animator>();
-        var body = go.AddComponent<CapsuleCollider2D>();
-        (body.size, body.offset) = (new Vector2(0.5f, 2.76f), new Vector2(0, -0.12f));
+        Body(go);
         (p.Health, p.Bullet, p.BulletShotgun, p.ParticleBlood, p.ParticleExtraBlood) = (100, bullet, pellets, blood, blood);
         p.WeaponsCase = WeaponNames.Select(n => Weapon(n, go.transform, 0, p).gameObject).ToList();
         p.PrefabWeapons = WeaponNames.Select(n => prefabs[n]).ToList();
@@ -213,6 +210,15 @@ public class GameScene
         p.ButtonsChangeWeapon = new[] { Obj("Slot0", ui), Obj("Slot1", ui, false) };
         p.DamagePanel = Ui<Animator>("Damage", ui);
         return p;
+    }
+
+    /// <summary>A fighter's body: rigidbody, animator and the standing capsule, its feet at y -1.5.</summary>
+    static void Body(GameObject go)
+    {
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<Animator>();
+        var body = go.AddComponent<CapsuleCollider2D>();
+        (body.size, body.offset) = (new Vector2(0.5f, 2.76f), new Vector2(0, -0.12f));
     }
 
     static Collider2D Hit(Transform owner, string name, bool isPlayer)
@@ -265,10 +271,7 @@ public class GameScene
         var go = Obj("Enemy", bot.transform);
         go.tag = "Enemy";
         var e = go.AddComponent<EnemyController>();
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<Animator>();
-        var body = go.AddComponent<CapsuleCollider2D>();
-        (body.size, body.offset) = (new Vector2(0.5f, 2.76f), new Vector2(0, -0.12f));
+        Body(go);
         (e.Health, e.Bullet, e.BulletShotgun, e.ParticleBlood, e.ParticleExtraBlood) = (100, bullet, pellets, blood, blood);
         e.AllWeapons = WeaponNames.Select(n => Weapon(n, go.transform, 30, s.Player).gameObject).ToList();
         foreach (var w in e.AllWeapons) (w.GetComponent<WeaponManager>().isPlayerWeapon, w.GetComponent<WeaponManager>().anim) = (false, go.GetComponent<Animator>());
