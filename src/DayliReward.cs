@@ -29,7 +29,7 @@ public class DayliReward : MonoBehaviour
     int countMinute;
     int countSecond;
 
-    int[] savedTime = new int[4];
+    int[] savedTime = new int[6];
 
     int rewardCount = 1;
     int countReward;
@@ -53,7 +53,7 @@ public class DayliReward : MonoBehaviour
         countDay = int.Parse(System.DateTime.Now.Subtract(currentDate).Days.ToString());
 
         if (isAddTime == 1)
-            newRewardedTime = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
+            newRewardedTime = new System.DateTime(savedTime[5], savedTime[4], savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
     }
 
     void SaveDate()
@@ -209,6 +209,12 @@ public class DayliReward : MonoBehaviour
                 savedTime[3] = newRewardedTime.Day;
                 PlayerPrefs.SetInt("DayReward", savedTime[3]);
 
+                savedTime[4] = newRewardedTime.Month;
+                PlayerPrefs.SetInt("MonthReward", savedTime[4]);
+
+                savedTime[5] = newRewardedTime.Year;
+                PlayerPrefs.SetInt("YearReward", savedTime[5]);
+
                 isAddTime = 1;
                 PlayerPrefs.SetInt("isAddTime", 1);
             }
@@ -302,6 +308,8 @@ public class DayliReward : MonoBehaviour
             savedTime[2] = PlayerPrefs.GetInt("Second");
         if (PlayerPrefs.HasKey("DayReward"))
             savedTime[3] = PlayerPrefs.GetInt("DayReward");
+        savedTime[4] = PlayerPrefs.GetInt("MonthReward", System.DateTime.Now.Month);
+        savedTime[5] = PlayerPrefs.GetInt("YearReward", System.DateTime.Now.Year);
         if (PlayerPrefs.HasKey("countReward"))
             countReward = PlayerPrefs.GetInt("countReward");
     }

@@ -379,6 +379,7 @@ public class EnemyController : MonoBehaviour
                 return;
 
             List<float> dist = new List<float>();
+            List<GameObject> active = new List<GameObject>();
             for (int i = 0; i < gManager.AllWeapons.Count; i++)
             {
                 // Если компонент активен в ерархиии то выполнить
@@ -386,13 +387,14 @@ public class EnemyController : MonoBehaviour
                 {
                     // создается список длин между вторым компонентом и компонентом игрока
                     dist.Add(Vector2.Distance(transform.position, gManager.AllWeapons[i].transform.position));
+                    active.Add(gManager.AllWeapons[i]);
                 }
             }
 
             // Если список больше чем 0 и компонент активен в ерархиии то выполнить
-            if (dist.Count > 0 && gManager.AllWeapons[dist.IndexOf(dist.Min())].activeInHierarchy)
+            if (dist.Count > 0 && active[dist.IndexOf(dist.Min())].activeInHierarchy)
             {
-                TargetWeapon = gManager.AllWeapons[dist.IndexOf(dist.Min())];
+                TargetWeapon = active[dist.IndexOf(dist.Min())];
             }
         }
         else
@@ -752,7 +754,7 @@ public class EnemyController : MonoBehaviour
         else
         {
             OnlySit = true;
-            typeMoved = Random.Range(0, 2);
+            typeMoved = Random.Range(0, 3);
             if (CurrentWeapon != null)
             {
                 if (CurrentWeapon.AmmoCaseCount <= 0)

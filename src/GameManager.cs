@@ -437,7 +437,7 @@ public class GameManager : MonoBehaviour
 			var _saveObj = Instantiate(_object);
 			_saveObj.transform.SetParent(_position);
 			_saveObj.name = _object.name;
-			_saveObj.transform.localPosition = _position.position;
+			_saveObj.transform.position = _position.position;
 			_saveObj.transform.localScale = new Vector2(30, 30);
 		}
 	}

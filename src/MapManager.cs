@@ -37,7 +37,7 @@ public class MapManager : MonoBehaviour
 
     private float generalDist;
 
-    private int curnumDot;
+    private int curnumDot = -1;
     private int numberDot = -1;
 
     private void Start()
@@ -52,7 +52,7 @@ public class MapManager : MonoBehaviour
 
         float playerDist = Vector2.Distance(Player.position, cManager.borders[0].position);
 
-        numberDot = Mathf.RoundToInt(playerDist / DotDist);
+        numberDot = Mathf.Clamp(Mathf.RoundToInt(playerDist / DotDist), 0, pManager.ContainerBox.Find(x => x.name == gManager.currentNameLevel).transform.GetChild(0).childCount - 1);
 
         currentDotPos = pManager.ContainerBox.Find(x => x.name == gManager.currentNameLevel).transform.GetChild(0).GetChild(numberDot).position;
         playerPoint.position = currentDotPos;

@@ -36,7 +36,7 @@ public class PathManager : MonoBehaviour
             int index = range.IndexOf(range.Min());
             if (isClosed(nManager.Neighbor[index].transform))
             {
-                range[index] = 100f;
+                range[index] = float.MaxValue;
             }
             if (!isClosed(nManager.Neighbor[index].transform))
             {

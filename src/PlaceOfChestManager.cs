@@ -29,6 +29,7 @@ public class PlaceOfChestManager : MonoBehaviour
 
     Animator anim; //Аниматор для анимаций откр/закр сундука
     int numberOpenedCard;
+    bool isVideoWatched; //Видео за четвертую карту просмотрено
 
     void Awake()
     {
@@ -98,6 +99,11 @@ public class PlaceOfChestManager : MonoBehaviour
         int RandomValue = Random.Range(0,100); //Рандом, если выпало меньше чем 80 - даем монеты, если больше - даем аллмазы
         if (OpenedCard[number] == 0) //Проверяем эту карту открыли ли мы
         {
+            if (number == 3 && !isVideoWatched) //Карта за рекламу дает награду только после видео (OpenVideoCard)
+            {
+                FindObjectOfType<Admob_Runner>().ShowRewardedVideo(Cards[number]);
+                return;
+            }
             switch (numberChest) //Перечисление каждого сундука
             {
                 case 0:
@@ -207,10 +213,6 @@ public class PlaceOfChestManager : MonoBehaviour
                 Cards[number].GetComponent<Animator>().Play("Open");
                 OpenedCard[number] = 1;
             }
-            else
-            {
-                FindObjectOfType<Admob_Runner>().ShowRewardedVideo(Cards[number]);
-            }
             if (numberOpenedCard == 3)
             {
                 BackButtonObj.SetActive(true);
@@ -229,6 +231,9 @@ public class PlaceOfChestManager : MonoBehaviour
     {
         if (OpenedCard[3] == 0)
         {
+            isVideoWatched = true;
+            OpenCard(3);
+            isVideoWatched = false;
             Cards[3].GetComponent<Animator>().Play("Open");
             OpenedCard[3] = 1;
         }

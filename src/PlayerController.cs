@@ -842,8 +842,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Ammo types add to the matching WeaponsCase entry, index 1 to 4, and are refused only when
-    /// the bag fill is exactly 100. Armor always resets to 100 and saves mission 7. A kit is taken
+    /// Ammo types add to the matching WeaponsCase entry, index 1 to 4, and are refused once the
+    /// bag fill reaches 100. Armor always resets to 100 and saves mission 7. A kit is taken
     /// while KitCount is 5 or less. A refused pickup returns before Destroy, and unknown names are
     /// simply destroyed.
     /// </summary>
@@ -852,7 +852,7 @@ public class PlayerController : MonoBehaviour
         switch (obj.name)
         {
             case "pistol ammo":
-                if (InvectoryLengh != 100)
+                if (InvectoryLengh < 100)
                 {
                     WeaponsCase[1].GetComponent<WeaponManager>().AmmoCount += 30;
                     SpawnUIAmmo(ammoSprite[0], "+30");
@@ -863,7 +863,7 @@ public class PlayerController : MonoBehaviour
                 }
                 break;
             case "shotgun ammo":
-                if (InvectoryLengh != 100)
+                if (InvectoryLengh < 100)
                 {
                     WeaponsCase[2].GetComponent<WeaponManager>().AmmoCount += 15;
                     SpawnUIAmmo(ammoSprite[1], "+15");
@@ -874,7 +874,7 @@ public class PlayerController : MonoBehaviour
                 }
                 break;
             case "AK47 ammo":
-                if (InvectoryLengh != 100)
+                if (InvectoryLengh < 100)
                 {
                     WeaponsCase[3].GetComponent<WeaponManager>().AmmoCount += 15;
                     SpawnUIAmmo(ammoSprite[2], "+15");
@@ -885,7 +885,7 @@ public class PlayerController : MonoBehaviour
                 }
                 break;
             case "sniper ammo":
-                if (InvectoryLengh != 100)
+                if (InvectoryLengh < 100)
                 {
                     WeaponsCase[4].GetComponent<WeaponManager>().AmmoCount += 15;
                     SpawnUIAmmo(ammoSprite[3], "+15");
@@ -930,9 +930,9 @@ public class PlayerController : MonoBehaviour
         // Only objects on layer 8 go through equipping. A weapon with the same name as one already
         // carried adds half its ammo, rounded by Mathf.Round, so 25 rounds give 12, and the pickup
         // is removed. A matching melee weapon returns and stays on the floor. An empty slot 0
-        // takes the weapon and selects it. An empty slot 1 takes it inactive, into the bag. With
-        // both slots full, the selected weapon is thrown out as a prefab copy keeping its ammo,
-        // and the new one replaces it.
+        // takes the weapon and selects it. An empty slot 1 takes it inactive, into the bag, or into
+        // the hands when slot 1 is selected. With both slots full, the selected weapon is thrown
+        // out as a prefab copy that takes its ammo along, and the new one replaces it.
         if (obj.layer == 8)
         {
             if (WeaponsEqipid[0] != null && WeaponsEqipid[0].name == obj.name) //Если ты уже имел это оружие - продай новую найденную.
@@ -983,6 +983,13 @@ public class PlayerController : MonoBehaviour
                             GameObject newConfirmedWeaponManager = WeaponsCase.Find(_obj => _obj.name == obj.name); //Получам пушку из WeaponsCase (по имени).
                             newConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount;
                             WeaponsEqipid[1] = newConfirmedWeaponManager;
+                            if (targetWeaponNumber == 1) //Если второй слот выбран - берем пушку в руки.
+                            {
+                                numberTypeWeapon = Type_Weapon;
+                                newConfirmedWeaponManager.SetActive(true);
+                                CurrentWeapon = WeaponsEqipid[1];
+                                wManager = CurrentWeapon.GetComponent<WeaponManager>();
+                            }
                         }
                         else
                         {
@@ -993,6 +1000,7 @@ public class PlayerController : MonoBehaviour
                                                                       transform.rotation);
                             droppedConfirmedWeaponManager.name = CurrentWeapon.name;
                             droppedConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount = WeaponsEqipid[targetWeaponNumber].GetComponent<WeaponManager>().AmmoCount;
+                            WeaponsEqipid[targetWeaponNumber].GetComponent<WeaponManager>().AmmoCount = 0; //Патроны уходят вместе с выброшенной пушкой.
                             droppedConfirmedWeaponManager.GetComponent<Rigidbody2D>().AddForce(new Vector2(-transform.localScale.x * 200, transform.up.y * 200)); //Выкидуем как гранату.
                             CurrentWeapon.SetActive(false); //Выключем пушку которую надо выбросить. 
                             GameObject newConfirmedWeaponManager = WeaponsCase.Find(_obj => _obj.name == obj.name); // Получаем нужное оружие с WeaponsCase (по имени).

@@ -16,6 +16,7 @@ public class BootTests : Host
         PlayerPrefs.SetInt("ChestCount2", 5);
         PlayerPrefs.SetInt("isOpenedSkins6", 1);
         PlayerPrefs.SetInt("TutorialStage", 3);
+        PlayerPrefs.SetInt("AvatarNumber", 2);
         var main = MainScene.Build();
         var loading = Find<LoadingManager>();
 
@@ -23,7 +24,7 @@ public class BootTests : Host
         Assert.Equal(("Ana", "420", "7", "3"), (main.NicknameMain.text, main.CoinMain.text, main.GemsMain.text, main.LevelMain.text));
         Assert.Equal("cn", main.FlagImageMain.sprite.name);
         Assert.Equal(0.4f, main.ExpBar.fillAmount);
-        Assert.Equal((5, 1), (GlobalData.ChestCount[2], GlobalData.isOpenedSkins[6]));
+        Assert.Equal((5, 1, 2), (GlobalData.ChestCount[2], GlobalData.isOpenedSkins[6], GlobalData.AvatarNumber));
         Assert.Equal(5, PlayerPrefs.GetInt("SessionCount"));
         Assert.True(loading.LoadingWindow.activeSelf);
         Assert.InRange(loading.LoadBarImage.fillAmount, 0.01f, 0.05f);

@@ -129,6 +129,7 @@ public class BotTests : Host
         Assert.False(bot.HitCollider.enabled);
 
         bot.transform.parent.position = new Vector3(s.Player.transform.position.x + 8, 0);
+        Object.Instantiate(s.Prefabs["Sniper"]).SetActive(false);
         var shotgun = Object.Instantiate(s.Prefabs["Shotgun"], new Vector3(bot.transform.position.x + 2, -1.3f), Quaternion.identity);
         shotgun.name = "Shotgun";
         World.RunSeconds(1.5f);

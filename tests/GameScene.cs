@@ -87,7 +87,7 @@ public class GameScene
         var back = Box(At(Obj(level, house.transform), 3), 1, 3, true);
         back.offset = new Vector2(1, 0);
         back.gameObject.AddComponent<TravelTrigger>();
-        Obj("Loot", house.transform);
+        At(Obj("Loot", house.transform), 2, -1.3f);
         game.AllHouses = new List<GameObject> { house };
 
         game.BlackPanel = Ui<Animator>("BlackPanel", ui);

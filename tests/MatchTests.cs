@@ -6,11 +6,12 @@ public class MatchTests : Host
     GameScene s;
     GameManager g;
 
-    void Match(int seed = 5)
+    void Match(int seed = 5, float x = -10)
     {
         GlobalData.LevelPlayer = 5;
         Random.InitState(seed);
         s = GameScene.Build();
+        s.Player.transform.localPosition = new Vector3(x, 0);
         g = s.Game;
         World.RunFrames(1);
     }
@@ -26,6 +27,7 @@ public class MatchTests : Host
         Assert.Equal(("A2", "C2"), (s.Camera.borders[0].name, s.Camera.borders[1].name));
         Assert.All(g.AllLevels, l => Assert.Equal(1, l.transform.GetChild(0).GetChild(0).GetChild(0).childCount));
         Assert.Equal(1, g.AllHouses[0].transform.GetChild(1).childCount);
+        Assert.Equal(new Vector3(2, -1.3f), g.AllHouses[0].transform.GetChild(1).GetChild(0).position);
         Assert.Equal(new Vector3(85, -85), s.Map.Map.localPosition);
         Assert.Equal((1, 1, 1), (GlobalData.RoundCount, PlayerPrefs.GetInt("MissionValue6"), GlobalData.MissionValue[6]));
         Assert.Contains("showBanner(0)", AndroidJavaObject.Calls);
@@ -90,7 +92,8 @@ public class MatchTests : Host
     [Fact]
     public void TheMapOpensClosesAndFollowsThePlayer()
     {
-        Match();
+        Match(x: 19.5f);
+        Assert.Equal(s.Path.ContainerBox[5].transform.GetChild(0).GetChild(2).position, s.Map.playerPoint.position);
         var admob = Object.FindObjectOfType<Admob_Runner>();
         foreach (var zone in GameScene.Zones)
         {

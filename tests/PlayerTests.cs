@@ -139,29 +139,33 @@ public class PlayerTests : Host
         World.RunFrames(1);
         Assert.Equal((p.WeaponsCase[2], p.WeaponsCase[2], 8), (p.WeaponsEqipid[0], p.CurrentWeapon, Hand("Shotgun").AmmoCount));
         var thrown = s.Game.AllWeapons.Last(w => w.name == "Pistol");
-        Assert.Equal(22, thrown.GetComponent<WeaponManager>().AmmoCount);
+        Assert.Equal((22, 0), (thrown.GetComponent<WeaponManager>().AmmoCount, Hand("Pistol").AmmoCount));
         Assert.True(thrown.GetComponent<Rigidbody2D>().velocity.x < 0);
         Assert.False(Hand("Pistol").gameObject.activeSelf);
 
-        Assert.Equal("bag half", p.BagImage.sprite.name);
+        Assert.Equal("bag empty", p.BagImage.sprite.name);
         foreach (var ammo in new[] { "pistol ammo", "shotgun ammo", "AK47 ammo", "sniper ammo", "Armor", "Kit" })
         {
             var item = Drop(ammo, 0);
             World.RunFrames(2);
             Assert.True(item == null);
         }
-        Assert.Equal((52, 23, 35, 15), (Hand("Pistol").AmmoCount, Hand("Shotgun").AmmoCount, Hand("Ak47").AmmoCount, Hand("Sniper").AmmoCount));
+        Assert.Equal((30, 23, 35, 15), (Hand("Pistol").AmmoCount, Hand("Shotgun").AmmoCount, Hand("Ak47").AmmoCount, Hand("Sniper").AmmoCount));
         Assert.Equal((100f, 1, 1), (p.Armor, PlayerPrefs.GetInt("MissionValue7"), p.KitCount));
         Assert.Equal("bag half", p.BagImage.sprite.name);
 
         p.KitCount = 6;
         var kit = Drop("Kit", 0);
-        Hand("Pistol").AmmoCount = 147;
+        Hand("Pistol").AmmoCount = 140;
         World.RunFrames(2);
         Assert.Equal((6, true, "bag full"), (p.KitCount, kit != null, p.BagImage.sprite.name));
+        Object.Destroy(kit);
         var more = Drop("pistol ammo", 0.1f);
         World.RunFrames(2);
-        Assert.True(more != null);
+        Assert.True(more == null);
+        more = Drop("pistol ammo", 0.1f);
+        World.RunFrames(2);
+        Assert.Equal((true, 170), (more != null, Hand("Pistol").AmmoCount));
     }
 
     [Fact]
@@ -260,11 +264,17 @@ public class PlayerTests : Host
 
         Drop("Ak47", 0, 20);
         World.RunFrames(3);
+        Assert.Equal((p.WeaponsCase[3], 2, true), (p.CurrentWeapon, p.numberTypeWeapon, Hand("Ak47").gameObject.activeSelf));
+        Drop("Shotgun", 0, 8);
+        World.RunFrames(2);
+        p.EquipObjButton();
+        World.RunFrames(1);
+        Assert.Equal((p.WeaponsCase[2], p.WeaponsCase[2], "Ak47"), (p.WeaponsEqipid[1], p.CurrentWeapon, s.Game.AllWeapons.Last().name));
         p.ChangeWeapon(0);
         Assert.Equal((p.WeaponsCase[1], 1), (p.CurrentWeapon, p.numberTypeWeapon));
         p.ChangeWeapon(1);
-        Assert.Equal((p.WeaponsCase[3], 2), (p.CurrentWeapon, p.numberTypeWeapon));
-        Assert.Equal((true, false), (p.Bags[0].Find("Pistol").gameObject.activeSelf, p.Bags[0].Find("Ak47").gameObject.activeSelf));
+        Assert.Equal((p.WeaponsCase[2], 2), (p.CurrentWeapon, p.numberTypeWeapon));
+        Assert.Equal((true, false), (p.Bags[0].Find("Pistol").gameObject.activeSelf, p.Bags[0].Find("Shotgun").gameObject.activeSelf));
     }
 
     [Fact]

@@ -57,6 +57,17 @@ public class RewardTests : Host
         Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("Day"));
     }
 
+    static DayliReward RelaunchWithTimerAt(DateTime at)
+    {
+        Restart();
+        foreach (var (key, value) in new[] { ("isAddTime", 1), ("Hour", at.Hour), ("Minute", at.Minute), ("Second", at.Second), ("DayReward", at.Day), ("MonthReward", at.Month), ("YearReward", at.Year) })
+            PlayerPrefs.SetInt(key, value);
+        var main = MainScene.Build();
+        Windows.Rewards(main);
+        World.RunSeconds(3.2f);
+        return main.dayManager;
+    }
+
     [Fact]
     public void TheFreeChestCountsDownThenPaysAfterTheVideo()
     {
@@ -68,14 +79,9 @@ public class RewardTests : Host
         days.OpenVideoReward();
         Assert.False(days.RewardedVideoWindow.activeSelf);
 
-        Restart();
-        var ready = DateTime.Now.AddMinutes(-1);
-        foreach (var (key, value) in new[] { ("isAddTime", 1), ("Hour", ready.Hour), ("Minute", ready.Minute), ("Second", ready.Second), ("DayReward", ready.Day) })
-            PlayerPrefs.SetInt(key, value);
-        main = MainScene.Build();
-        Windows.Rewards(main);
-        days = main.dayManager;
-        World.RunSeconds(3.2f);
+        RelaunchWithTimerAt(new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(2));
+        Assert.Equal((0, 0), (PlayerPrefs.GetInt("isWaitRewarded"), PlayerPrefs.GetInt("countReward")));
+        days = RelaunchWithTimerAt(DateTime.Now.AddMinutes(-1));
         Assert.Equal(("得到奖励", 1, 1), (days.TimeText.text, PlayerPrefs.GetInt("isWaitRewarded"), PlayerPrefs.GetInt("countReward")));
         Assert.True(days.RewardAnim.GetBool("isComplite"));
 
@@ -140,8 +146,12 @@ public class RewardTests : Host
         Assert.Equal(coins, GlobalData.Coin);
 
         place.OpenCard(3);
+        place.OpenCard(3);
+        Assert.Equal((coins, gems), (GlobalData.Coin, GlobalData.Diamond));
         World.RunFrames(1);
         Assert.Equal((1, "Open"), (place.OpenedCard[3], place.Cards[3].GetComponent<Animator>().CurrentState));
+        var (c3, g3) = Paid(place, 3);
+        Assert.Equal((coins + c3, gems + g3), (GlobalData.Coin, GlobalData.Diamond));
 
         place.BackButton();
         World.RunSeconds(1.05f);
@@ -152,8 +162,10 @@ public class RewardTests : Host
         World.RunSeconds(0.3f);
         place.OpenChest();
         World.RunSeconds(1.8f);
+        (coins, gems) = (GlobalData.Coin, GlobalData.Diamond);
         place.ShiPing();
         Assert.Equal((0, 1), (Android_Unity_Ads.ShiPin_Id, place.OpenedCard[3]));
+        Assert.Equal(Paid(place, 3), (GlobalData.Coin - coins, GlobalData.Diamond - gems));
         Assert.False(missions.WarningChest.activeSelf);
         Assert.True(chests.TextNoChest.activeSelf == false && chests.AllChest.All(c => !c.transform.parent.gameObject.activeSelf));
         place.BackButton();
