@@ -6,12 +6,12 @@ public class MatchTests : Host
     GameScene s;
     GameManager g;
 
-    void Match(int seed = 5, float x = -10)
+    void Match(int seed = 5, float? x = null)
     {
         GlobalData.LevelPlayer = 5;
         Random.InitState(seed);
         s = GameScene.Build();
-        s.Player.transform.localPosition = new Vector3(x, 0);
+        if (x != null) MoveTo(x.Value);
         g = s.Game;
         World.RunFrames(1);
     }

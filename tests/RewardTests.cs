@@ -57,17 +57,6 @@ public class RewardTests : Host
         Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("Day"));
     }
 
-    static DayliReward RelaunchWithTimerAt(DateTime at)
-    {
-        Restart();
-        foreach (var (key, value) in new[] { ("isAddTime", 1), ("Hour", at.Hour), ("Minute", at.Minute), ("Second", at.Second), ("DayReward", at.Day), ("MonthReward", at.Month), ("YearReward", at.Year) })
-            PlayerPrefs.SetInt(key, value);
-        var main = MainScene.Build();
-        Windows.Rewards(main);
-        World.RunSeconds(3.2f);
-        return main.dayManager;
-    }
-
     [Fact]
     public void TheFreeChestCountsDownThenPaysAfterTheVideo()
     {
@@ -78,6 +67,17 @@ public class RewardTests : Host
         Assert.Matches(new Regex("^0:00:0[0-5]$"), days.TimeText.text);
         days.OpenVideoReward();
         Assert.False(days.RewardedVideoWindow.activeSelf);
+
+        DayliReward RelaunchWithTimerAt(DateTime at)
+        {
+            Restart();
+            foreach (var (key, value) in new[] { ("isAddTime", 1), ("Hour", at.Hour), ("Minute", at.Minute), ("Second", at.Second), ("DayReward", at.Day), ("MonthReward", at.Month), ("YearReward", at.Year) })
+                PlayerPrefs.SetInt(key, value);
+            main = MainScene.Build();
+            Windows.Rewards(main);
+            World.RunSeconds(3.2f);
+            return main.dayManager;
+        }
 
         RelaunchWithTimerAt(new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(2));
         Assert.Equal((0, 0), (PlayerPrefs.GetInt("isWaitRewarded"), PlayerPrefs.GetInt("countReward")));
