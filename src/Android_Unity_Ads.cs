@@ -44,7 +44,7 @@ public class Android_Unity_Ads : MonoBehaviour
         AndroidJavaObject jo;
         jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string str1 = jo.Call<string>("showChap", 0); //调用方法   
+        jo.Call<string>("showChap", 0); //调用方法   
     }
 
     public void ShiPinShow()
@@ -55,7 +55,7 @@ public class Android_Unity_Ads : MonoBehaviour
         AndroidJavaObject jo;
         jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string str1 = jo.Call<string>("fullVideofall", 0); //调用方法   
+        jo.Call<string>("fullVideofall", 0); //调用方法   
     }
 
     public void HuTui()
@@ -76,7 +76,7 @@ public class Android_Unity_Ads : MonoBehaviour
         AndroidJavaObject jo;
         jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string str1 = jo.Call<string>("showBanner", 0); //调用方法   
+        jo.Call<string>("showBanner", 0); //调用方法   
     }
 
     public static void HengFuClose()

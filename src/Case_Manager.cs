@@ -82,7 +82,7 @@ public class Case_Manager : MonoBehaviour
                 count++;
             }
         }
-        _content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)130 * (float)count);
+        _content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 130f * count);
     }
 
     public void SelectedChest(int number)

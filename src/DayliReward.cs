@@ -50,7 +50,7 @@ public class DayliReward : MonoBehaviour
             SaveDate();
 
         currentDate = new System.DateTime(savedDate[2], savedDate[1], savedDate[0]);
-        countDay = int.Parse(System.DateTime.Now.Subtract(currentDate).Days.ToString());
+        countDay = System.DateTime.Now.Subtract(currentDate).Days;
 
         if (isAddTime == 1)
             newRewardedTime = new System.DateTime(savedTime[5], savedTime[4], savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
@@ -176,12 +176,12 @@ public class DayliReward : MonoBehaviour
         if (!MainWindow.activeSelf)
             return;
 
-        countHour = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Hours.ToString());
-        countMinute = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Minutes.ToString());
-        countSecond = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Seconds.ToString());
+        countHour = -System.DateTime.Now.Subtract(newRewardedTime).Hours;
+        countMinute = -System.DateTime.Now.Subtract(newRewardedTime).Minutes;
+        countSecond = -System.DateTime.Now.Subtract(newRewardedTime).Seconds;
 
         #region --------------TIMER CHEST
-        isReadyOpenChest = isWaitRewarded == 1 ? true : false;
+        isReadyOpenChest = isWaitRewarded == 1;
         TimeText.text = isWaitRewarded == 1 ? "得到奖励" :
             countHour.ToString() + ":" + countMinute.ToString("00") + ":" + countSecond.ToString("00");
         #endregion

@@ -53,8 +53,8 @@ public class MissionManager : MonoBehaviour
         {
             LoadData();
 
-            int day = -int.Parse(DateTime.Now.Subtract(newDay).Days.ToString());
-            int week = -int.Parse(DateTime.Now.Subtract(newWeek).Days.ToString());
+            int day = -DateTime.Now.Subtract(newDay).Days;
+            int week = -DateTime.Now.Subtract(newWeek).Days;
 
             if (day == 0)
             {

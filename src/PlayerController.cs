@@ -203,7 +203,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            DragButton.SetActive(targetAmmo != null ? true : false);
+            DragButton.SetActive(targetAmmo != null);
         }
 
     }
@@ -488,7 +488,7 @@ public class PlayerController : MonoBehaviour
         }
         if (isSit)
         {
-            isSit = maqX > 0.5f ? false : true;
+            isSit = !(maqX > 0.5f);
         }
         MainCollider.offset = isSit ? new Vector2(0, -0.59f) : new Vector2(0, -0.12f);
         MainCollider.size = isSit ? new Vector2(0.5f, 1.77f) : new Vector2(0.5f, 2.76f);
@@ -1027,7 +1027,6 @@ public class PlayerController : MonoBehaviour
                     UIWeapons.Add("Shotgun");
                     UIWeapons.Add("Ak47");
                     UIWeapons.Add("Sniper");
-                    List<string> weapoons = UIWeapons;
                     for (int i = 0; i < WeaponsEqipid.Length; i++)
                     {
                         if (WeaponsEqipid[i] == null)
@@ -1040,11 +1039,11 @@ public class PlayerController : MonoBehaviour
                         }
                         else
                         {
-                            WeaponsCasesUI[weapoons.IndexOf(WeaponsEqipid[i].name)].SetActive(true); //Включ UIWeapon
-                            UICasesWeapon[i] = WeaponsCasesUI[weapoons.IndexOf(WeaponsEqipid[i].name)];
+                            WeaponsCasesUI[UIWeapons.IndexOf(WeaponsEqipid[i].name)].SetActive(true); //Включ UIWeapon
+                            UICasesWeapon[i] = WeaponsCasesUI[UIWeapons.IndexOf(WeaponsEqipid[i].name)];
                             if (targetWeaponNumber == 1)
                             {
-                                WeaponsCasesUI[weapoons.IndexOf(WeaponsEqipid[i].name)].transform.SetAsLastSibling();
+                                WeaponsCasesUI[UIWeapons.IndexOf(WeaponsEqipid[i].name)].transform.SetAsLastSibling();
                             }
                         }
                     } //Включ оружие в UIWeapons
