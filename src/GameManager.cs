@@ -70,7 +70,7 @@ public class GameManager : MonoBehaviour
 	public Text Title;
 	public Text CountKillsGameOver, NumberTop, RewardCoin;
 	public GameObject VideoRewardedButton;
-	private int IsRewardedCoin;
+	private int rewardedCoin;
 
 	// Fake name
 	private string[] allNames = new string[]
@@ -82,7 +82,7 @@ public class GameManager : MonoBehaviour
 	};
 
 	// Close boxs
-	private List<GameObject> isCloseBoxObj = new List<GameObject>();
+	private List<GameObject> closedBoxObj = new List<GameObject>();
 
 	private void Awake()
 	{
@@ -360,7 +360,7 @@ public class GameManager : MonoBehaviour
 
 			// Начисление валюты
 			int countCoin = !isWinner ? Random.Range(0, 10) + (CountKill * 2) : 80 + (CountKill * 2);
-			IsRewardedCoin = countCoin * 2;
+			rewardedCoin = countCoin * 2;
 			GlobalData.Coin += countCoin;
 			PlayerPrefs.SetInt("Coin", GlobalData.Coin);
 
@@ -399,15 +399,15 @@ public class GameManager : MonoBehaviour
 	{
 		if (!isRewarded)
 		{
-			GlobalData.Coin += IsRewardedCoin;
+			GlobalData.Coin += rewardedCoin;
 			PlayerPrefs.SetInt("Coin", GlobalData.Coin);
 
 			// Mission 5
-			GlobalData.MissionValue[5] += IsRewardedCoin;
+			GlobalData.MissionValue[5] += rewardedCoin;
 			PlayerPrefs.SetInt("MissionValue" + 5, GlobalData.MissionValue[5]);
 			print("Mission 5: " + GlobalData.MissionValue[5]);
 
-			RewardCoin.text = IsRewardedCoin.ToString();
+			RewardCoin.text = rewardedCoin.ToString();
 			VideoRewardedButton.SetActive(false);
 			isRewarded = true;
 		}
@@ -510,7 +510,7 @@ public class GameManager : MonoBehaviour
 				GameObject saveObj = _objList[rndZone];
 				_objList.Remove(saveObj);
 				objNextClosedZone[i] = saveObj;
-				isCloseBoxObj.Add(saveObj);
+				closedBoxObj.Add(saveObj);
 			}
 
 			// Таймер закрытия зоны
@@ -534,13 +534,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "B4", "C4", "D4", "D3", "D2" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -565,7 +565,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
@@ -579,13 +579,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "B3", "C3", "C2", "D1" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -610,7 +610,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
@@ -624,13 +624,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "A4", "A3", "B2" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -655,7 +655,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
@@ -669,13 +669,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "A2", "A1", "B1", "C1" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -700,7 +700,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
@@ -714,13 +714,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "A2", "A1", "B1", "C1" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -745,7 +745,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
@@ -759,13 +759,13 @@ public class GameManager : MonoBehaviour
 					string[] zoneName = { "A2", "A1", "B1", "C1" };
 					for (int j = 0; j < zoneName.Length; j++)
 					{
-						bool yes = false;
-						foreach (GameObject null1 in isCloseBoxObj)
+						bool isAlreadyClosed = false;
+						foreach (GameObject closedBox in closedBoxObj)
 						{
-							if (null1.name == zoneName[j])
-								yes = true;
+							if (closedBox.name == zoneName[j])
+								isAlreadyClosed = true;
 						}
-						if (!yes)
+						if (!isAlreadyClosed)
 							_objList.Add(pManager.ContainerBox.Find(x => x.name == zoneName[j]));
 					}
 
@@ -790,7 +790,7 @@ public class GameManager : MonoBehaviour
 								GameObject saveObj = _objList[rndZone];
 								_objList.Remove(saveObj);
 								objNextClosedZone[i] = saveObj;
-								isCloseBoxObj.Add(saveObj);
+								closedBoxObj.Add(saveObj);
 							}
 
 							secontToClosed = 59;
