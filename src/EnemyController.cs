@@ -97,7 +97,7 @@ public class EnemyController : MonoBehaviour
                 CurrentWeapon = Weapons[1].GetComponent<WeaponManager>();
                 ChangeWeapon(1);
             }
-            else if (FindObjectOfType<TutorialManager>().step == 8)
+            else if (tutorialStep == 8)
             {
                 Weapons[1] = AllWeapons[2];
                 Weapons[1].SetActive(true);
@@ -148,8 +148,8 @@ public class EnemyController : MonoBehaviour
     // Скрипт случайного скина на боте
     private void SkinManager()
     {
-        int S = Random.Range(0, 200);
-        numberSkin = S < 150 ? -1 : S <= 150 || S >= 160 ? S > 160 && S < 175 ? 5 : S > 175 && S < 195 ? 7 : 9 : 0;
+        int roll = Random.Range(0, 200);
+        numberSkin = roll < 150 ? -1 : roll <= 150 || roll >= 160 ? roll > 160 && roll < 175 ? 5 : roll > 175 && roll < 195 ? 7 : 9 : 0;
 
         if (numberSkin != -1)
         {
@@ -409,17 +409,17 @@ public class EnemyController : MonoBehaviour
         if (TargetEnemy != null && TargetWeapon != null)
         {
             // Дистанция определяется между врагом и двумя компонентами оружия и игрока
-            float M = Vector2.Distance(transform.position, TargetEnemy.transform.position);
-            float W = Vector2.Distance(transform.position, TargetWeapon.transform.position);
-            float P = Vector2.Distance(TargetEnemy.transform.position, TargetWeapon.transform.position);
+            float toEnemy = Vector2.Distance(transform.position, TargetEnemy.transform.position);
+            float toWeapon = Vector2.Distance(transform.position, TargetWeapon.transform.position);
+            float enemyToWeapon = Vector2.Distance(TargetEnemy.transform.position, TargetWeapon.transform.position);
 
-            if (M < W)
+            if (toEnemy < toWeapon)
             {
                 Target = TargetEnemy;
             }
-            else if (W < M)
+            else if (toWeapon < toEnemy)
             {
-                if (P < W)
+                if (enemyToWeapon < toWeapon)
                 {
                     Target = TargetEnemy;
                 }
@@ -849,16 +849,16 @@ public class EnemyController : MonoBehaviour
     void EquipObj(GameObject obj)
     {
         ChangeWeapon(obj.GetComponent<WeaponManager>().WeaponType);
-        GameObject o = AllWeapons.Find(x => x.name == obj.name);
-        Weapons[typeWeapon] = o;
-        o.SetActive(true);
+        GameObject weapon = AllWeapons.Find(x => x.name == obj.name);
+        Weapons[typeWeapon] = weapon;
+        weapon.SetActive(true);
 
         if (CurrentWeapon != null)
         {
             CurrentWeapon.gameObject.SetActive(false);
         }
 
-        CurrentWeapon = o.GetComponent<WeaponManager>();
+        CurrentWeapon = weapon.GetComponent<WeaponManager>();
 
         gManager.AllWeapons.Remove(obj);
         Destroy(obj);
@@ -998,20 +998,20 @@ public class EnemyController : MonoBehaviour
     {
         if (typeWeapon != 0)
         {
-            GameObject B = Instantiate(CurrentWeapon.name == "Shotgun" ? BulletShotgun : Bullet, CurrentWeapon.GetComponent<WeaponManager>().Firepos.position, Quaternion.Euler(0, 0, Quaternion.identity.z + Random.Range(-2, 2)));
+            GameObject bullet = Instantiate(CurrentWeapon.name == "Shotgun" ? BulletShotgun : Bullet, CurrentWeapon.GetComponent<WeaponManager>().Firepos.position, Quaternion.Euler(0, 0, Quaternion.identity.z + Random.Range(-2, 2)));
 
             if (CurrentWeapon.name == "Shotgun")
             {
-                B.transform.localScale = new Vector2(transform.localScale.x > 0 ? 1 : -1, B.transform.localScale.y);
-                B.GetComponent<Bullet_Shotgun>().Damage = Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]);
+                bullet.transform.localScale = new Vector2(transform.localScale.x > 0 ? 1 : -1, bullet.transform.localScale.y);
+                bullet.GetComponent<Bullet_Shotgun>().Damage = Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]);
             }
             else
             {
-                B.GetComponent<Rigidbody2D>().velocity = transform.localScale.x > 0 ? -B.transform.right * 30 : B.transform.right * 30;
-                B.GetComponent<BulletManager>().Damage = Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]);
+                bullet.GetComponent<Rigidbody2D>().velocity = transform.localScale.x > 0 ? -bullet.transform.right * 30 : bullet.transform.right * 30;
+                bullet.GetComponent<BulletManager>().Damage = Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]);
             }
 
-            Destroy(B, 0.5f);
+            Destroy(bullet, 0.5f);
             CurrentWeapon.GetComponent<AudioSource>().Play();
             CurrentWeapon.transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.white;
             waitAnimShoot = 1.5f;

@@ -21,7 +21,7 @@ public class Leaderboard_manager : MonoBehaviour
     }
     void SortOtherPlayer()
     {
-        AllOtherPlayers = AllOtherPlayers.OrderBy(_kills => int.Parse(_kills.transform.GetChild(4).GetComponent<Text>().text)).ToList();
+        AllOtherPlayers = AllOtherPlayers.OrderBy(row => int.Parse(row.transform.GetChild(4).GetComponent<Text>().text)).ToList();
         var count = AllOtherPlayers.Count;
         for (int i = 0; i < AllOtherPlayers.Count; i++)
         {

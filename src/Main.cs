@@ -54,7 +54,7 @@ public class Main : MonoBehaviour
     public Animator BlackPanel;
 
     private bool isLoading;
-    private string numberFlag = "us";
+    private string nameFlag = "us";
     private int _stepsLoading;
     private float timeProgress = 2f;
     private int countLoadedPlayer;
@@ -109,7 +109,7 @@ public class Main : MonoBehaviour
         {
             NameInput.text = GlobalData.Nickname;
             FlagSelected.sprite = AllFalgSprite.Find(x => x.name == GlobalData.nameFlag); 
-            numberFlag = GlobalData.nameFlag;
+            nameFlag = GlobalData.nameFlag;
         }
 
         for (int i = 0; i < NoADSButtons.Length; i++)
@@ -423,7 +423,7 @@ public class Main : MonoBehaviour
     public void SelectFlag(Image image) {
         FlagSelected.sprite = AllFalgSprite.Find(x => x.name == image.sprite.name);
         FlagImageMain.sprite = FlagSelected.sprite;
-        numberFlag = AllFalgSprite.Find(x => x.name == image.sprite.name).name;
+        nameFlag = AllFalgSprite.Find(x => x.name == image.sprite.name).name;
         StartCoroutine(SelectFlagCorountine(false));
     }
 
@@ -534,8 +534,8 @@ public class Main : MonoBehaviour
         GlobalData.Nickname = NameInput.text;
         PlayerPrefs.SetString("Nickname", NameInput.text);
         NicknameMain.text = GlobalData.Nickname;
-        GlobalData.nameFlag = numberFlag;
-        PlayerPrefs.SetString("NumberFlag", numberFlag);
+        GlobalData.nameFlag = nameFlag;
+        PlayerPrefs.SetString("NumberFlag", nameFlag);
 
         BlackPanel.Play("Close");
         yield return new WaitForSeconds(0.5f);

@@ -968,10 +968,10 @@ public class PlayerController : MonoBehaviour
                     {
                         numberTypeWeapon = Type_Weapon;
 
-                        GameObject newConfirmedWeaponManager = WeaponsCase.Find(_obj => _obj.name == obj.name); //Получаем нужное оружие с WeaponsCase (по имени).
-                        newConfirmedWeaponManager.SetActive(true);
-                        newConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount; // Добавляем патроны охраненной пушки.
-                        WeaponsEqipid[0] = newConfirmedWeaponManager;
+                        GameObject newWeapon = WeaponsCase.Find(_obj => _obj.name == obj.name); //Получаем нужное оружие с WeaponsCase (по имени).
+                        newWeapon.SetActive(true);
+                        newWeapon.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount; // Добавляем патроны охраненной пушки.
+                        WeaponsEqipid[0] = newWeapon;
                         CurrentWeapon = WeaponsEqipid[0];
                         wManager = CurrentWeapon.GetComponent<WeaponManager>();
                         targetWeaponNumber = 0;
@@ -980,13 +980,13 @@ public class PlayerController : MonoBehaviour
                     {
                         if (WeaponsEqipid[1] == null) //Если второй слот - пуст - берем второй слот.
                         {
-                            GameObject newConfirmedWeaponManager = WeaponsCase.Find(_obj => _obj.name == obj.name); //Получам пушку из WeaponsCase (по имени).
-                            newConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount;
-                            WeaponsEqipid[1] = newConfirmedWeaponManager;
+                            GameObject newWeapon = WeaponsCase.Find(_obj => _obj.name == obj.name); //Получам пушку из WeaponsCase (по имени).
+                            newWeapon.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount;
+                            WeaponsEqipid[1] = newWeapon;
                             if (targetWeaponNumber == 1) //Если второй слот выбран - берем пушку в руки.
                             {
                                 numberTypeWeapon = Type_Weapon;
-                                newConfirmedWeaponManager.SetActive(true);
+                                newWeapon.SetActive(true);
                                 CurrentWeapon = WeaponsEqipid[1];
                                 wManager = CurrentWeapon.GetComponent<WeaponManager>();
                             }
@@ -994,19 +994,19 @@ public class PlayerController : MonoBehaviour
                         else
                         {
                             numberTypeWeapon = Type_Weapon;
-                            GameObject newConfirmedPrefab = PrefabWeapons.Find(gObj => gObj.name == WeaponsEqipid[targetWeaponNumber].name); //Получаем пушку которую надо выбросить (с PrefabWeapon по имени).
-                            GameObject droppedConfirmedWeaponManager = Instantiate(newConfirmedPrefab, transform.position,
+                            GameObject droppedPrefab = PrefabWeapons.Find(gObj => gObj.name == WeaponsEqipid[targetWeaponNumber].name); //Получаем пушку которую надо выбросить (с PrefabWeapon по имени).
+                            GameObject droppedWeapon = Instantiate(droppedPrefab, transform.position,
                                                                       PrefabWeapons.Find(gObj => gObj.name == WeaponsEqipid[targetWeaponNumber].name).
                                                                       transform.rotation);
-                            droppedConfirmedWeaponManager.name = CurrentWeapon.name;
-                            droppedConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount = WeaponsEqipid[targetWeaponNumber].GetComponent<WeaponManager>().AmmoCount;
+                            droppedWeapon.name = CurrentWeapon.name;
+                            droppedWeapon.GetComponent<WeaponManager>().AmmoCount = WeaponsEqipid[targetWeaponNumber].GetComponent<WeaponManager>().AmmoCount;
                             WeaponsEqipid[targetWeaponNumber].GetComponent<WeaponManager>().AmmoCount = 0; //Патроны уходят вместе с выброшенной пушкой.
-                            droppedConfirmedWeaponManager.GetComponent<Rigidbody2D>().AddForce(new Vector2(-transform.localScale.x * 200, transform.up.y * 200)); //Выкидуем как гранату.
+                            droppedWeapon.GetComponent<Rigidbody2D>().AddForce(new Vector2(-transform.localScale.x * 200, transform.up.y * 200)); //Выкидуем как гранату.
                             CurrentWeapon.SetActive(false); //Выключем пушку которую надо выбросить. 
-                            GameObject newConfirmedWeaponManager = WeaponsCase.Find(_obj => _obj.name == obj.name); // Получаем нужное оружие с WeaponsCase (по имени).
-                            newConfirmedWeaponManager.SetActive(true);
-                            newConfirmedWeaponManager.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount;
-                            WeaponsEqipid[targetWeaponNumber] = newConfirmedWeaponManager;
+                            GameObject newWeapon = WeaponsCase.Find(_obj => _obj.name == obj.name); // Получаем нужное оружие с WeaponsCase (по имени).
+                            newWeapon.SetActive(true);
+                            newWeapon.GetComponent<WeaponManager>().AmmoCount += obj.GetComponent<WeaponManager>().AmmoCount;
+                            WeaponsEqipid[targetWeaponNumber] = newWeapon;
                             CurrentWeapon = WeaponsEqipid[targetWeaponNumber];
                             wManager = CurrentWeapon.GetComponent<WeaponManager>();
                         }

@@ -215,14 +215,14 @@ public class Shop_Manager : MonoBehaviour
     public void BuyCoinInGems(int number) // 宝石换金币
     {
         // X 500 , 1500 , 2500 , 5000
-        int[] moneyForSkins = new int[] { 5, 15, 25, 50 };
-        if (GlobalData.Diamond >= moneyForSkins[number])
+        int[] gemsForCoins = new int[] { 5, 15, 25, 50 };
+        if (GlobalData.Diamond >= gemsForCoins[number])
         {
             // Coins gained are the gem cost times 100: number 1 spends 15 gems for 1500 coins.
-            GlobalData.Coin += moneyForSkins[number] * 100;
+            GlobalData.Coin += gemsForCoins[number] * 100;
             PlayerPrefs.SetInt("Coin", GlobalData.Coin);
 
-            GlobalData.Diamond -= moneyForSkins[number];
+            GlobalData.Diamond -= gemsForCoins[number];
             PlayerPrefs.SetInt("Diamond", GlobalData.Diamond);
         }
     }

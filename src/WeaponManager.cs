@@ -44,8 +44,8 @@ public class WeaponManager : MonoBehaviour
     /// <summary>
     /// Both timers count seconds down and may end slightly below zero, so checks use &lt;= 0.
     /// </summary>
-    private float _isTimeShoot;
-    private float _isReloadTime;
+    private float _shootTimer;
+    private float _reloadTimer;
 
     private void Awake()
     {
@@ -87,14 +87,14 @@ public class WeaponManager : MonoBehaviour
 
     private void UpdateManager()
     {
-        if (_isTimeShoot > 0)
+        if (_shootTimer > 0)
         {
-            _isTimeShoot -= Time.deltaTime;
+            _shootTimer -= Time.deltaTime;
         }
 
-        if (_isReloadTime > 0)
+        if (_reloadTimer > 0)
         {
-            _isReloadTime -= Time.deltaTime;
+            _reloadTimer -= Time.deltaTime;
         }
     }
 
@@ -115,7 +115,7 @@ public class WeaponManager : MonoBehaviour
                 // giving at most one shot per ShootDelay.
                 if (!isShoot)
                 {
-                    if (_isTimeShoot <= 0)
+                    if (_shootTimer <= 0)
                     {
                         switch (WeaponType)
                         {
@@ -131,7 +131,7 @@ public class WeaponManager : MonoBehaviour
                                         anim.Play("pistol Shoot run");
                                     }
                                     AmmoCaseCount--;
-                                    _isTimeShoot = ShootDelay;
+                                    _shootTimer = ShootDelay;
                                     break;
                                 }
                             //Avtomat
@@ -146,7 +146,7 @@ public class WeaponManager : MonoBehaviour
                                         anim.Play("avtomat Shoot run");
                                     }
                                     AmmoCaseCount--;
-                                    _isTimeShoot = ShootDelay;
+                                    _shootTimer = ShootDelay;
                                     break;
                                 }
                         }
@@ -158,7 +158,7 @@ public class WeaponManager : MonoBehaviour
             {
                 if (!isShoot)
                 {
-                    if (_isTimeShoot <= 0)
+                    if (_shootTimer <= 0)
                     {
                         switch (WeaponType)
                         {
@@ -174,7 +174,7 @@ public class WeaponManager : MonoBehaviour
                                         anim.Play("pistol Shoot run");
                                     }
                                     AmmoCaseCount--;
-                                    _isTimeShoot = ShootDelay;
+                                    _shootTimer = ShootDelay;
                                     // The latch makes this weapon fire once per trigger press.
                                     isShoot = true;
                                     break;
@@ -191,7 +191,7 @@ public class WeaponManager : MonoBehaviour
                                         anim.Play("avtomat Shoot run");
                                     }
                                     AmmoCaseCount--;
-                                    _isTimeShoot = ShootDelay;
+                                    _shootTimer = ShootDelay;
                                     isShoot = true;
                                     break;
                                 }
@@ -216,13 +216,13 @@ public class WeaponManager : MonoBehaviour
     {
         // No reload starts while the shot delay is still running or when there are no spare
         // rounds.
-        if (_isTimeShoot <= 0 && AmmoCount > 0)
+        if (_shootTimer <= 0 && AmmoCount > 0)
         {
-            ReloadWeaponCorountine(ReloadDelay);
+            StartReload(ReloadDelay);
         }
     }
 
-    private void ReloadWeaponCorountine(float timeReload)
+    private void StartReload(float timeReload)
     {
         // The guard keeps a running reload from restarting its animation and timer.
         if (!isReload)
@@ -230,7 +230,7 @@ public class WeaponManager : MonoBehaviour
             anim.Play("Reload");
             isReload = true;
            
-            _isReloadTime = timeReload;
+            _reloadTimer = timeReload;
         }   
     }
 
@@ -254,10 +254,10 @@ public class WeaponManager : MonoBehaviour
                 panelReload.SetActive(true);
                 // The fill is remaining time divided by ReloadDelay, so the bar drains from 1 to
                 // 0; for example, ReloadDelay 2 with 0.5 s left gives 0.25.
-                panelReload.transform.GetChild(0).GetComponent<Image>().fillAmount = 1 / ReloadDelay * _isReloadTime;
+                panelReload.transform.GetChild(0).GetComponent<Image>().fillAmount = 1 / ReloadDelay * _reloadTimer;
             }
 
-            if (_isReloadTime <= 0)
+            if (_reloadTimer <= 0)
             {
                 //Make Reload
                 if (AmmoCount >= MaxAmmoCase)
@@ -308,7 +308,7 @@ public class WeaponManager : MonoBehaviour
         }
 
         isReload = false;
-        _isReloadTime = 0;
+        _reloadTimer = 0;
         // Weapon types other than 1 and 2 leave the animator as it is.
         switch (WeaponType)
         {
