@@ -559,7 +559,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[5];
 
-							for (int i = 0; i < 5; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];
@@ -604,7 +604,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[4];
 
-							for (int i = 0; i < 4; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];
@@ -649,7 +649,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[3];
 
-							for (int i = 0; i < 3; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];
@@ -694,7 +694,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[2];
 
-							for (int i = 0; i < 2; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];
@@ -739,7 +739,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[1];
 
-							for (int i = 0; i < 1; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];
@@ -784,7 +784,7 @@ public class GameManager : MonoBehaviour
 						{
 							objNextClosedZone = new GameObject[1];
 
-							for (int i = 0; i < 1; i++)
+							for (int i = 0; i < objNextClosedZone.Length; i++)
 							{
 								int rndZone = Random.Range(0, _objList.Count);
 								GameObject saveObj = _objList[rndZone];

@@ -150,16 +150,16 @@ public class MissionManager : MonoBehaviour
 
     void CreateNewMissions()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < GlobalData.SelectedActiveMission.Count; i++)
         {
             //создаем новую заготовку К
             GameObject caseObj = Instantiate(CaseMission, CaseMission.transform.parent);
 
-            int number = UnityEngine.Random.Range(0, 14);
+            int number = UnityEngine.Random.Range(0, titleMission.Length);
 
             while (GlobalData.SelectedActiveMission.Contains(number))
             {
-                number = UnityEngine.Random.Range(0, 14);
+                number = UnityEngine.Random.Range(0, titleMission.Length);
             }
 
             GlobalData.SelectedActiveMission[i] = number;
@@ -209,7 +209,7 @@ public class MissionManager : MonoBehaviour
 
     void BuildOldMission()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < GlobalData.SelectedActiveMission.Count; i++)
         {
             //создаем новую заготовку К
             GameObject caseObj = Instantiate(CaseMission, CaseMission.transform.parent);
@@ -283,7 +283,7 @@ public class MissionManager : MonoBehaviour
             PlayerPrefs.GetInt("DayMissionWeek"));
         }
 
-        for(int i = 0;i < 5;i++)
+        for(int i = 0;i < GlobalData.SelectedActiveMission.Count;i++)
         {
             if(PlayerPrefs.HasKey("SelectedActiveMission" + i))
             {
