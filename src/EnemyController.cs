@@ -541,11 +541,6 @@ public class EnemyController : MonoBehaviour
         if (isSit)
             isSit = !(velocityMagnitude > 0.5f);
 
-
-        // Ограничения для скорости без декодировки
-        if (velocityMagnitude < 0)
-            velocityMagnitude = -velocityMagnitude;
-
         // Если есть оружие, присвоить ход
         if (CurrentWeapon != null)
         {
